@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour.
+/// </summary>
+public class PlaySample : MonoBehaviour
+{
+	void Start ()
+	{
+
+	}
+}

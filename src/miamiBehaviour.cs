@@ -1,0 +1,138 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// City marker for zone 3, level 2, shown in the America view.
+/// </summary>
+public class miamiBehaviour : MonoBehaviour
+{
+    public Animator CameraMenu;
+    public Animator Koala;
+    public GameObject pg;
+    public Vector3 buttonpos;
+    bool check;
+    public float Wait;
+    AnimatorStateInfo currentBaseState;
+    public GameObject FXSalto;
+
+
+    bool levelLocked;
+    int zona;
+    int livello;
+
+    Vector3 velocity = Vector3.zero;
+    static int AmericaSelectState = Animator.StringToHash("Base Layer.America");
+    static int WorldSelectState = Animator.StringToHash("Base Layer.World");
+    static int BlurMiamiState = Animator.StringToHash("Base Layer.BlurMiami");
+    void Start()
+    {
+        check = false;
+
+
+        zona = 3;
+        // Level 2 needs lastUnlockedLevel of 2 or more while lastUnlockedZone is 3.
+        livello = 2;
+
+
+        bool shouldILockLevel = true;
+        bool shouldIStoreProgress = true;
+
+        // For example, zone 3 with lastUnlockedLevel 1 leaves this city locked, with only the red
+        // circle shown.
+        if (zona < GameLogicStatic.playerData.lastUnlockedZone)
+        {
+            shouldILockLevel = false;
+        }
+        else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
+        {
+            shouldIStoreProgress = false;
+        }
+        else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
+        {
+            shouldIStoreProgress = false;
+        }
+        else
+        {
+            shouldILockLevel = false;
+        }
+
+        //Block not accessible level from main menu 
+        if (!shouldILockLevel)
+        {
+            // The path must exist in the scene, or Find returns null and this throws.
+            GameObject.Find("/BaseMap/America/10_Miami/CityState/red_circle").SetActive(false);
+
+        }
+        else
+        {
+            GameObject.Find("/BaseMap/America/10_Miami/CityState/green_circle").SetActive(false);
+            levelLocked = true;
+        }
+        //Fine blocco
+
+
+    }
+    void Update()
+    {
+        if (levelLocked)
+        {
+            return;
+        }
+        currentBaseState = CameraMenu.GetCurrentAnimatorStateInfo(0);
+        if (currentBaseState.nameHash == AmericaSelectState)
+        {
+            Vector3 mousePosInWorld = 100 * Vector3.one;
+
+            // Touch is read first. The mouse counts only on the frame its button goes down.
+            if (Input.touchCount == 1)
+            {
+                mousePosInWorld = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            }
+            else if (Input.GetMouseButtonDown(0))
+            {
+                mousePosInWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            }
+
+            Vector2 mousePosInWorld2D = new Vector2(mousePosInWorld.x, mousePosInWorld.y);
+            if (GetComponent<Collider2D>() == Physics2D.OverlapPoint(mousePosInWorld2D))
+            {
+                GameObject.Find("/menuLogic").GetComponent<MenuLogic>().tapOnZoneCity(zona, livello);
+            }
+
+            // Consumes the confirmation once, so the jump starts a single time.
+            if (MenuLogic.zoneTapped == zona && MenuLogic.levelTapped == livello && MenuLogic.jumpOnCity)
+            {
+                MenuLogic.jumpOnCity = false;
+                MenuLogic.zoneTapped = MenuLogic.levelTapped = -1;
+                koalaJumpOnMap();
+            }
+        }
+        if (Koala.GetBool("Jump") && check)
+        {
+            // The velocity field keeps the SmoothDamp state between frames, so it must not be
+            // reset while the jump is in progress.
+            pg.transform.position = Vector3.SmoothDamp(pg.transform.position, buttonpos, ref velocity, 0.5f);
+            FXSalto.transform.position = buttonpos;
+        }
+    }
+
+    private void koalaJumpOnMap()
+    {
+        check = true;
+        Koala.SetBool("Jump", true);
+        StartCoroutine(Jump());
+    }
+    /// <summary>
+    /// The blur trigger name must match a trigger parameter on the CameraMenu controller.
+    /// </summary>
+    private IEnumerator Jump()
+    {
+        yield return new WaitForSeconds(Wait);
+        FXSalto.SetActive(true);
+        CameraMenu.SetTrigger("KoalaJumpIntoMap");
+        CameraMenu.SetTrigger("BlurEffectMiami");
+
+    }
+}
