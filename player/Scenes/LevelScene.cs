@@ -1,0 +1,253 @@
+using UnityEngine;
+using static Player.SceneRegistry;
+
+namespace Player
+{
+    /// <summary>
+    /// Every level scene (zone data's scenes and Tutorial_DEF): ground at y 6.2, the koala at x 0 on the road
+    /// (z -2), three buildings of 2x2 blocks in two areas under /BUILDINGS, the camera rig with the HUD
+    /// (orthographic, size 9: HUD local (x, y) is at screen (640 + 40x, 360 + 40y)), /sound, /ObjectPool,
+    /// /gameLogic; and the prefabs the level code loads or pools.
+    /// </summary>
+    public static class LevelScene
+    {
+        const string hud = "/DISPLAY/MainCameraParent/MainCamera/HUD/";
+        static readonly string[] suoni = { "buttonPressed1", "cadiDaPalazzo", "effettoScudoOn", "explosionBigPunch", "grattaTesta",
+            "gridoLancioAscia", "jump", "manata", "manataConBotto", "ruggito", "saltaPalazPalaz", "sbadiglio", "slide", "crollo",
+            "esceAlbero", "esceDissuas", "rompiBlocco_danno1_0", "rompiBlocco_danno1_1", "rompiBlocco_danno2_0", "gameover",
+            "musichettaLentezza", "musichettaVeloc", "ubriaco", "oi", "ouch1", "vittoria", "musicaSublevel0", "musicaSublevel1" };
+        static readonly string[] bottoni = { "slideDown", "jump", "jumpB2B", "grabUp", "left", "right", "up", "down",
+            "manata", "punchLeft", "punchRight", "punchUp", "punchDown" };
+
+        [Scene("*")]
+        public static void Build(string sceneName)
+        {
+            Prefabs();
+            GameObject strada = Make("/BACKGROUND/strada");
+            strada.transform.position = new Vector3(0f, 5.7f, 0f);
+            strada.transform.localScale = new Vector3(400f, 1f, 40f);
+            strada.AddComponent<BoxCollider>();
+
+            float[] xPalazzi = { -15f, 15f, 45f };
+            for (int i = 0; i < xPalazzi.Length; i++)
+                Palazzo("/BUILDINGS/area" + (i < 2 ? 0 : 1) + "/palazzo" + i, xPalazzi[i]);
+
+            GameObject koala = Koala();
+            Telecamera(koala.transform);
+            GameObject sound = Make("/sound");
+            foreach (string s in suoni) sound.AddComponent<AudioSource>().clip = new AudioClip { name = s };
+            Make("/AsciaLancio/ascia").AddComponent<Animation>();
+            Make("/ObjectPool").AddComponent<ObjectPool>();
+            Make("/gameLogic").AddComponent<GameLogic>();
+        }
+
+        static GameObject Cubo(GameObject go, Vector3 scala)
+        {
+            go.transform.localScale = scala;
+            go.AddComponent<MeshFilter>().mesh = new Mesh { name = go.name };
+            go.AddComponent<MeshRenderer>().material = new Material { name = go.name };
+            return go;
+        }
+
+        // the building's object (its pivot at the base centre) with BASE and TOP rows of 10x10x8 blocks,
+        // windows ("Fin") on the left column and walls ("Muro", no open variant) on the right
+        static void Palazzo(string path, float x)
+        {
+            GameObject edificio = Make(path + "/edificio");
+            edificio.transform.position = new Vector3(x, 6.2f, 5f);
+            edificio.AddComponent<Building>();
+            string[] righe = { "BASE", "TOP" };
+            for (int r = 0; r < 2; r++)
+            {
+                Transform riga = Make(path + "/edificio/" + righe[r]).transform;
+                riga.localPosition = Vector3.zero;
+                for (int c = 0; c < 2; c++)
+                {
+                    GameObject b = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Buildings/" + (c == 0 ? "Fin_A_0" : "Muro_A_0")));
+                    b.transform.parent = riga;
+                    b.transform.localPosition = new Vector3(c == 0 ? -5f : 5f, 5f + 10f * r, 0f);
+                    b.AddComponent<Block>().resPathPrefix = "Buildings/";
+                }
+            }
+        }
+
+        static GameObject Koala()
+        {
+            GameObject c = Make("/mainPlayerContainer");
+            c.transform.position = new Vector3(0f, 6.5f, -2f);
+            c.AddComponent<Rigidbody>();
+            c.AddComponent<ColliderTriggerBehaviour>();
+            c.AddComponent<PlayerControl>();
+            GameObject k = Make("/mainPlayerContainer/koala_animations_DEF");
+            k.tag = "Player";
+            k.AddComponent<Animator>();
+            CapsuleCollider cc = k.AddComponent<CapsuleCollider>();
+            cc.height = 8.48f;
+            cc.center = new Vector3(0f, 4.42f, 0f);
+            k.AddComponent<koalaBridgeToParent>();
+            Make("/mainPlayerContainer/koala_animations_DEF/CH_RIG:Geometry/Scossa");
+            Make("/mainPlayerContainer/koala_animations_DEF/CH_RIG:Geometry/CH_RIG:CH_COMPLETO_EYE").AddComponent<MeshRenderer>();
+            Make("/mainPlayerContainer/koala_animations_DEF/CH_RIG:Geometry/corpo").AddComponent<MeshRenderer>();
+            Make("/mainPlayerContainer/colliders").AddComponent<Animation>();
+            GameObject pugno = Make("/mainPlayerContainer/colliders/pugno");
+            pugno.tag = "Punch";
+            pugno.AddComponent<SphereCollider>();
+            Make("/mainPlayerContainer/FollowForShield").tag = "FollowForShield";
+            Make("/mainPlayerContainer/FollowForShield").transform.localPosition = new Vector3(0f, 4f, 0f);
+            return c;
+        }
+
+        static GameObject Hud(string path, float x, float y, float scala = 1f)
+        {
+            GameObject g = Sprite(hud + path);
+            g.transform.localPosition = new Vector3(x, y, 0f);
+            g.transform.localScale = scala * Vector3.one;
+            return g;
+        }
+
+        static void Telecamera(Transform koala)
+        {
+            GameObject rig = Make("/DISPLAY/MainCameraParent");
+            rig.AddComponent<Animation>();
+            MySmoothFollow follow = rig.AddComponent<MySmoothFollow>();
+            follow.target = koala;
+            follow.offset = new Vector3(0f, 8f, -40f);
+            rig.transform.position = koala.position + follow.offset;
+            Camera cam = MainCamera("/DISPLAY/MainCameraParent/MainCamera");
+            cam.orthographic = true;
+            cam.orthographicSize = 9f;
+            cam.transform.localPosition = Vector3.zero;
+            Make(hud).transform.localPosition = new Vector3(0f, 0f, 10f);
+            Hud("noFix/tutorial", 0f, 2f).GetComponent<SpriteRenderer>().enabled = false;
+            Hud("cursori", -11f, -1.5f, 0.5f);
+            Hud("cursori/left", -2f, 0f);
+            Hud("cursori/right", 2f, 0f);
+            Hud("cursori/up", 0f, 2f);
+            Hud("cursori/down", 0f, -2f);
+            Hud("fire1", 9f, -5.25f, 0.5f);
+            Hud("fire2", 13.5f, -1.5f, 0.5f);
+            Hud("powerupAscia", 6.5f, 1.5f, 0.5f);
+            Hud("powerupMartello", 11.5f, 5f, 0.5f);
+            Hud("pausa", 14.5f, 8f, 0.5f);
+            Text(hud + "punti", "0").transform.localPosition = new Vector3(-14f, 8f, 0f);
+            Text(hud + "tempo", "").transform.localPosition = new Vector3(0f, 8f, 0f);
+            Hud("energia", -8f, 8f);
+            Hud("energia/barra", 0f, 0f);
+            Hud("pausePanel", 0f, 0f);
+            Text(hud + "pausePanel/cityName");
+            Hud("pausePanel/playAgainBtn", -8f, -4f);
+            Hud("pausePanel/continueBtn", 0f, -4f);
+            Hud("pausePanel/backToMenuBtn", 8f, -4f);
+            Hud("msgBox", 0f, 0f);
+            Text(hud + "msgBox/text");
+            Text(hud + "msgBox/cityName").transform.localPosition = new Vector3(0f, 4f, 0f);
+            Hud("msgBox/xBtn", 8f, 4f);
+            Hud("statsPanel", 0f, 0f);
+            Text(hud + "statsPanel/titolo").transform.localPosition = new Vector3(0f, 6f, 0f);
+            Text(hud + "statsPanel/punti").transform.localPosition = new Vector3(-4f, 2f, 0f);
+            Text(hud + "statsPanel/tempo").transform.localPosition = new Vector3(4f, 2f, 0f);
+            for (int i = 1; i <= 3; i++) Hud("statsPanel/stella" + i, 4f * i - 8f, 4f);
+            Hud("statsPanel/playAgainBtn", -8f, -5f);
+            Hud("statsPanel/nextLevelBtn", 0f, -5f);
+            Hud("statsPanel/backToMenuBtn", 8f, -5f);
+            Hud("statsPanel/fbShareBtn", 8f, 0f);
+        }
+
+        static GameObject Prefab(string path, params System.Type[] componenti)
+        {
+            GameObject p = EngineHost.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1));
+            foreach (System.Type t in componenti) p.AddComponent(t);
+            EngineHost.RegisterResource(path, p);
+            return p;
+        }
+
+        static GameObject Figlio(GameObject p, string name)
+        {
+            GameObject f = new GameObject(name);
+            f.transform.parent = p.transform;
+            return f;
+        }
+
+        static void Prefabs()
+        {
+            foreach (string b in bottoni)
+                foreach (string n in new[] { b, b + "Hover" })
+                    EngineHost.RegisterResource("UIElements/bottoniHUD/" + n, new Sprite { name = n });
+            foreach (string m in new[] { "Character/Materials/koala_", "Character/Materials/koala_Electrified", "Materials/lastBlockOverlay" })
+                EngineHost.RegisterResource(m, new Material { name = m.Substring(m.LastIndexOf('/') + 1) });
+
+            foreach (string n in new[] { "Fin_A_0", "Fin_AO_0", "Fin_A_1", "Fin_A_2", "Muro_A_0", "Muro_A_1", "Muro_A_2" })
+            {
+                GameObject b = Cubo(Prefab("Buildings/" + n), new Vector3(10f, 10f, 8f));
+                b.AddComponent<BoxCollider>().enabled = false;
+                if (n[0] == 'M') Cubo(Figlio(b, "bg"), Vector3.one);
+            }
+
+            foreach (string n in new[] { "Nuvoletta", "Palace", "PalacePeaces", "Glow", "Smoke01", "Smoke02", "Smoke04",
+                "CadutaPalazzo_Def", "CrepaPalazzo", "OffsetTree", "TreeEffect", "Used/Scossa", "Used/ScossaTerreno" })
+            {
+                GameObject fx = Prefab("Effect/" + n, typeof(CrepaSpawnHandler));
+                if (n.StartsWith("Smoke")) { fx.AddComponent<HTExplosion>(); fx.AddComponent<Light>(); }
+            }
+            Prefab("Effect/Scudo_Caramella_Girandola", typeof(MySmoothFollow));
+            GameObject shot = Prefab("Effect/Shot", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(ShotBehaviour));
+            shot.tag = "EnemyShot";
+            shot.GetComponent<ShotBehaviour>().shotMaxLife = 5f;
+            Figlio(shot, "glow");
+
+            GameObject car = Cubo(Prefab("Vehicles/Car", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)), new Vector3(6f, 3f, 3f));
+            car.transform.position = new Vector3(0f, 6.2f, -2f);
+            car.tag = "Vehicle";
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject w = Cubo(Figlio(car, "Car_" + i), Vector3.one);
+                w.tag = "Wreck";
+                w.GetComponent<MeshRenderer>().enabled = false;
+            }
+            CarBehaviour cb = car.AddComponent<CarBehaviour>();
+            cb.canShoot = true;
+            cb.explosionFX = Resources.Load<GameObject>("Effect/Nuvoletta");
+
+            GameObject eli = Cubo(Prefab("Vehicles/Elicottero", typeof(Rigidbody), typeof(AudioSource)), new Vector3(6f, 3f, 3f));
+            eli.GetComponent<Rigidbody>().isKinematic = true;
+            eli.AddComponent<BoxCollider>().isTrigger = true;
+            eli.tag = "Vehicle";
+            Figlio(eli, "Body");
+            Figlio(eli, "Elica");
+            OggettoVolanteBehaviour ov = eli.AddComponent<OggettoVolanteBehaviour>();
+            ov.elicottero = ov.canShoot = true;
+            ov.shotPrefabs = new GameObject[0];
+
+            foreach (string n in new[] { "Caramella", "Pacchetto" })
+                Pickup("Bonus/" + n).AddComponent<BonusBehaviour>();
+            PowerupBehaviour p;
+            p = Powerup("Frutta"); p.aumentoEnergia = 2f;
+            p = Powerup("Fungo"); p.aumentoEnergia = -2f;
+            p = Powerup("Sveglia"); p.aumentoSecondi = 10;
+            Powerup("Martello").powerupMartello = true;
+            Powerup("Ascia").powerupAscia = true;
+            Powerup("Scudo").attivaScudo = true;
+            Powerup("Velocita").powerupVelocità = true;
+            Powerup("Lentezza").powerdownLentezza = true;
+            Powerup("Vino").powerdownInvertiControlli = true;
+
+            GameObject tnt = Prefab("Powerup/TNT", typeof(Rigidbody), typeof(BoxCollider));
+            foreach (string clip in new[] { "lancioTNT", "miccia" })
+                tnt.AddComponent<AudioSource>().clip = new AudioClip { name = clip };
+            tnt.AddComponent<TNTbehaviour>().explosionRes = Resources.Load<GameObject>("Effect/Nuvoletta");
+
+            GameObject vaso = Prefab("Items/Vaso", typeof(Rigidbody), typeof(SphereCollider), typeof(ItemThrowBehaviour));
+            vaso.tag = "Throwable";
+        }
+
+        static GameObject Pickup(string path)
+        {
+            GameObject p = Prefab(path, typeof(Rigidbody), typeof(AudioSource));
+            p.AddComponent<SphereCollider>().isTrigger = true;
+            p.tag = "Pickup";
+            return p;
+        }
+
+        static PowerupBehaviour Powerup(string n) => Pickup("Powerup/" + n).AddComponent<PowerupBehaviour>();
+    }
+}

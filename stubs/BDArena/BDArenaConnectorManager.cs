@@ -1,0 +1,192 @@
+// Stand-in for the Arena connector SDK: an in-memory Arena service. The manager component starts the
+// connector on its first frame (after every Start has subscribed): a new session, the local player
+// authenticated and the auth event raised. Any SDK call made with no session starts one the same way.
+// Answers are raised synchronously, inside the call, through the static events below.
+// Settings: KOALA_ARENA_AUID (default 1), KOALA_ARENA_NICKNAME (default "Player"), KOALA_ARENA_PLAYERS (other players
+// the service knows, "auid:nickname,auid:nickname", default none).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class BDArenaConnectorManager : MonoBehaviour
+{
+	public static event Action<BDArenaPlayerData, bool, bool> ArenaConnectorAuthReceivedForLocalPlayerEvent;
+	public static event Action<BDArenaError> ArenaConnectorAuthFailedForLocalPlayerEvent;
+	public static event Action<BDArenaPlayerData> ArenaConnectorProfileDidChangeForPlayerEvent;
+	public static event Action<BDArenaPlayerData> ArenaConnectorGetPlayerDataSuccessfullyCompletedEvent;
+	public static event Action<BDArenaError> ArenaConnectorGetPlayerDataFailedEvent;
+	public static event Action<List<BDArenaPlayerData>> ArenaConnectorGetPlayersDataSuccessfullyCompletedEvent;
+	public static event Action<BDArenaError> ArenaConnectorGetPlayersDataFailedEvent;
+
+	class Room
+	{
+		public string name;
+		public List<BDArenaPlayerData> members = new List<BDArenaPlayerData>();
+		public List<string> messages = new List<string>();
+	}
+
+	class Session
+	{
+		public BDArenaPlayerData local;
+		public Dictionary<int, BDArenaPlayerData> players = new Dictionary<int, BDArenaPlayerData>();
+		public SortedDictionary<int, Dictionary<int, int>> boards = new SortedDictionary<int, Dictionary<int, int>>();
+		public SortedDictionary<int, float> achievements = new SortedDictionary<int, float>();
+		public Dictionary<string, Room> rooms = new Dictionary<string, Room>(StringComparer.OrdinalIgnoreCase);
+		public HashSet<int> chatOnline = new HashSet<int>();
+		public string pushToken;
+		public List<string> channels = new List<string>();
+		public List<string> pushesSent = new List<string>();
+	}
+
+	static Session session;
+	bool connectorStarted;
+
+	static Session S
+	{
+		get
+		{
+			if (session == null)
+				StartConnector();
+			return session;
+		}
+	}
+
+	void Update()
+	{
+		if (!connectorStarted)
+		{
+			connectorStarted = true;
+			StartConnector();
+		}
+	}
+
+	static string Setting(string name, string fallback)
+	{
+		string value = Environment.GetEnvironmentVariable(name);
+		return string.IsNullOrEmpty(value) ? fallback : value;
+	}
+
+	/// <summary>New session: the known players from the settings, then the local player's sign-in
+	/// and the push registration of this device.</summary>
+	static void StartConnector()
+	{
+		session = new Session();
+		foreach (string entry in Setting("KOALA_ARENA_PLAYERS", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] parts = entry.Split(':', 2);
+			int id;
+			if (parts.Length == 2 && int.TryParse(parts[0].Trim(), out id))
+				session.players[id] = new BDArenaPlayerData { auid = id, nickname = parts[1].Trim() };
+		}
+		string auidSetting = Setting("KOALA_ARENA_AUID", "1");
+		int auid;
+		if (!int.TryParse(auidSetting, out auid) || auid <= 0)
+		{
+			BDArenaError error = new BDArenaError("Authentication failed: invalid auid '" + auidSetting + "'");
+			Raise(ref ArenaConnectorAuthFailedForLocalPlayerEvent, h => h(error));
+			Raise(ref ArenaPushRegisterDeviceTokenDidFailEvent, h => h(string.Empty, error));
+			return;
+		}
+		session.local = new BDArenaPlayerData { auid = auid, nickname = Setting("KOALA_ARENA_NICKNAME", "Player") };
+		session.players[auid] = session.local;
+		// Whether this device has signed in this player before.
+		string metKey = "BDArenaMet_" + auid;
+		bool alreadyMet = PlayerPrefs.GetInt(metKey, 0) == 1;
+		PlayerPrefs.SetInt(metKey, 1);
+		Raise(ref ArenaConnectorAuthReceivedForLocalPlayerEvent, h => h(session.local, alreadyMet, false));
+		session.pushToken = "push-" + auid.ToString("x8");
+		Raise(ref ArenaPushRegisterDeviceDidSucceedEvent, h => h(session.pushToken));
+	}
+
+	/// <summary>Calls each handler; handlers of destroyed components are dropped.</summary>
+	static void Raise<T>(ref T handlers, Action<T> call) where T : Delegate
+	{
+		if (handlers == null)
+			return;
+		foreach (Delegate d in handlers.GetInvocationList())
+		{
+			UnityEngine.Object target = d.Target as UnityEngine.Object;
+			if (d.Target is UnityEngine.Object && target == null)
+				handlers = (T)Delegate.Remove(handlers, d);
+			else
+				call((T)d);
+		}
+	}
+
+	/// <summary>The error for a request made while no local player is signed in, else null.</summary>
+	static BDArenaError NotSignedIn()
+	{
+		return S.local == null ? new BDArenaError("Local player not authenticated") : null;
+	}
+
+	static BDArenaError UnknownPlayer(int auid)
+	{
+		return new BDArenaError("Unknown player auid " + auid);
+	}
+
+	internal static BDArenaPlayerData GetLocalPlayerData()
+	{
+		return S.local;
+	}
+
+	internal static void GetDataForPlayer(int auid)
+	{
+		BDArenaError error = NotSignedIn();
+		BDArenaPlayerData player;
+		if (error == null && !S.players.TryGetValue(auid, out player))
+			error = UnknownPlayer(auid);
+		if (error != null)
+			Raise(ref ArenaConnectorGetPlayerDataFailedEvent, h => h(error));
+		else
+			Raise(ref ArenaConnectorGetPlayerDataSuccessfullyCompletedEvent, h => h(S.players[auid]));
+	}
+
+	internal static void GetDataForPlayers(int[] auids)
+	{
+		BDArenaError error = NotSignedIn();
+		List<BDArenaPlayerData> found = new List<BDArenaPlayerData>();
+		List<string> unknown = new List<string>();
+		foreach (int auid in auids)
+		{
+			BDArenaPlayerData player;
+			if (S.players.TryGetValue(auid, out player))
+				found.Add(player);
+			else
+				unknown.Add(auid.ToString());
+		}
+		if (error == null && unknown.Count > 0)
+			error = new BDArenaError("Unknown player auids " + string.Join(", ", unknown));
+		if (error != null)
+			Raise(ref ArenaConnectorGetPlayersDataFailedEvent, h => h(error));
+		else
+			Raise(ref ArenaConnectorGetPlayersDataSuccessfullyCompletedEvent, h => h(found));
+	}
+
+	internal static void ShowConsole(bool me, bool leaderboards, bool achievements)
+	{
+		if (S.local == null)
+		{
+			Debug.Log("Arena console: no player signed in");
+			return;
+		}
+		if (me)
+			Debug.Log("Arena console - Me: " + S.local.nickname + " (auid " + S.local.auid + ")");
+		if (leaderboards)
+		{
+			Debug.Log("Arena console - Leaderboards: " + S.boards.Count);
+			foreach (KeyValuePair<int, Dictionary<int, int>> board in S.boards)
+			{
+				int score;
+				string mine = board.Value.TryGetValue(S.local.auid, out score)
+					? " - my score " + score + ", placement " + Placement(board.Value, score) : "";
+				Debug.Log("  Leaderboard " + board.Key + ": " + board.Value.Count + " scores" + mine);
+			}
+		}
+		if (achievements)
+		{
+			Debug.Log("Arena console - Achievements: " + S.achievements.Count);
+			foreach (KeyValuePair<int, float> ach in S.achievements)
+				Debug.Log("  Achievement " + ach.Key + ": " + ach.Value + "%");
+		}
+	}
+}

@@ -1,0 +1,59 @@
+// Stand-in for the Arena connector SDK's push service: keeps this device's registration (made at
+// sign-in) and channel subscriptions, and records the pushes sent (logged; nothing is delivered).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class BDArenaPush
+{
+	public static void GetSubscriptions() { BDArenaConnectorManager.GetSubscriptions(); }
+	public static void SubscribeToChannel(string channel) { BDArenaConnectorManager.Subscribe(channel, true); }
+	public static void UnsubscribeFromChannel(string channel) { BDArenaConnectorManager.Subscribe(channel, false); }
+	public static void SendPushToChannel(BDArenaPushData data, string channel) { BDArenaConnectorManager.SendPush(data, channel, 0); }
+	public static void SendPushToPlayer(BDArenaPushData data, int auid) { BDArenaConnectorManager.SendPush(data, null, auid); }
+}
+
+public partial class BDArenaConnectorManager
+{
+	public static event Action<string> ArenaPushRegisterDeviceDidSucceedEvent;
+	public static event Action<string, BDArenaError> ArenaPushRegisterDeviceTokenDidFailEvent;
+	public static event Action<List<string>> ArenaPushGetSubcriptionsDidSucceedEvent;
+
+	internal static void GetSubscriptions()
+	{
+		List<string> channels = new List<string>(S.channels);
+		Raise(ref ArenaPushGetSubcriptionsDidSucceedEvent, h => h(channels));
+	}
+
+	internal static void Subscribe(string channel, bool subscribe)
+	{
+		if (S.pushToken == null)
+			Debug.Log("Arena push: device not registered, channel '" + channel + "' unchanged");
+		else if (subscribe && !S.channels.Contains(channel))
+			S.channels.Add(channel);
+		else if (!subscribe)
+			S.channels.Remove(channel);
+	}
+
+	/// <summary>To a channel when channel is not null, else to the player auid.</summary>
+	internal static void SendPush(BDArenaPushData data, string channel, int auid)
+	{
+		string to;
+		if (S.local == null)
+		{
+			Debug.Log("Arena push not sent: no player signed in");
+			return;
+		}
+		if (channel != null)
+			to = "channel '" + channel + "' (" + (S.channels.Contains(channel) ? 1 : 0) + " subscribed devices)";
+		else if (S.players.ContainsKey(auid))
+			to = "player " + S.players[auid].nickname + " (auid " + auid + ")";
+		else
+		{
+			Debug.Log("Arena push not sent: unknown player auid " + auid);
+			return;
+		}
+		S.pushesSent.Add(to + ": " + data.body);
+		Debug.Log("Arena push #" + S.pushesSent.Count + " sent to " + to + ": " + data.body);
+	}
+}

@@ -1,0 +1,58 @@
+// Stand-in for the video player plugin's MediaPlayerCtrl: nothing is decoded; a video "plays" for
+// m_fLength seconds of game time, then OnEnd is raised.
+using UnityEngine;
+
+public class MediaPlayerCtrl : MonoBehaviour
+{
+	public delegate void VideoEnd();
+
+	public event VideoEnd OnEnd;
+
+	/// <summary>The video played when nothing was loaded.</summary>
+	public string m_strFileName;
+	/// <summary>Starts playing by itself at Start.</summary>
+	public bool m_bAutoPlay = true;
+	/// <summary>Playing length in seconds.</summary>
+	public float m_fLength = 5f;
+
+	string url;
+	bool playing;
+	float position;
+
+	void Start()
+	{
+		if (m_bAutoPlay)
+			Play();
+	}
+
+	/// <summary>Remembers the video and rewinds; a video already playing goes on with the new one.</summary>
+	public void Load(string strFileName)
+	{
+		url = strFileName;
+		position = 0f;
+		Debug.Log("MediaPlayerCtrl: loaded " + url);
+	}
+
+	/// <summary>Plays from where it is; a video that ended plays again from the start.</summary>
+	public void Play()
+	{
+		if (playing)
+			return;
+		playing = true;
+		Debug.Log("MediaPlayerCtrl: playing " + (url ?? m_strFileName) + " (" + m_fLength + " s)");
+	}
+
+	void Update()
+	{
+		if (!playing)
+			return;
+		position += Time.deltaTime;
+		if (position < m_fLength)
+			return;
+		playing = false;
+		position = 0f;
+		Debug.Log("MediaPlayerCtrl: end of " + (url ?? m_strFileName));
+		if (OnEnd != null)
+			OnEnd();
+	}
+}

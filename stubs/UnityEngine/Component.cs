@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine (UnityEngine): Component and Behaviour. Not Unity's code.
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+
+        public GameObject gameObject => go;
+        public Transform transform => go?.transform;
+        public string tag { get => go.tag; set => go.tag = value; }
+        internal override string GetName() => go != null ? go.name : base.GetName();
+        internal override void SetName(string n) { if (go != null) go.name = n; else base.SetName(n); }
+
+        public bool CompareTag(string tag) => go.tag == tag;
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(System.Type type) => go.GetComponent(type);
+        public Component GetComponent(string type) => go.GetComponent(type);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+            go.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool en = true;
+        public bool enabled
+        {
+            get => en;
+            set { if (en == value) return; en = value; (this as MonoBehaviour)?.Refresh(); }
+        }
+        public bool isActiveAndEnabled => en && go != null && go.activeInHierarchy;
+    }
+}

@@ -1,0 +1,225 @@
+// Stand-in for the Unity engine (UnityEngine): Camera, renderers, Material, Shader, Sprite, Mesh, MeshFilter,
+// ParticleSystem, Light, TextMesh. Nothing is drawn: the components keep their state. Not Unity's code.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView { get; set; } = 60f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        float? fixedAspect;
+        public float aspect { get => fixedAspect ?? (float)Screen.width / Screen.height; set => fixedAspect = value; }
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+
+        // Half size of the view at distance d in front of the camera.
+        Vector2 HalfView(float d)
+        {
+            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * d;
+            return new Vector2(h * aspect, h);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Vector2 half = HalfView(position.z);
+            var local = new Vector3((position.x / Screen.width * 2f - 1f) * half.x, (position.y / Screen.height * 2f - 1f) * half.y, position.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            Vector2 half = HalfView(local.z);
+            return new Vector3((local.x / half.x + 1f) * 0.5f * Screen.width, (local.y / half.y + 1f) * 0.5f * Screen.height, local.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
+            return new Ray(near, far - near);
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool castShadows { get; set; } = true;
+        public int sortingOrder { get; set; }
+
+        static readonly List<string> sortingLayers = new List<string> { "Default" };
+        public int sortingLayerID { get; set; }
+        public string sortingLayerName
+        {
+            get => sortingLayerID >= 0 && sortingLayerID < sortingLayers.Count ? sortingLayers[sortingLayerID] : "";
+            set
+            {
+                int i = sortingLayers.IndexOf(value);
+                if (i < 0) { sortingLayers.Add(value); i = sortingLayers.Count - 1; }
+                sortingLayerID = i;
+            }
+        }
+
+        Material[] shared = new Material[0];
+        // Renderers holding their own material copies; a table, so that an Instantiate copy does not inherit it.
+        static readonly ConditionalWeakTable<Renderer, Renderer> ownCopies = new ConditionalWeakTable<Renderer, Renderer>();
+        bool instanced { get => ownCopies.TryGetValue(this, out _); set { if (value) ownCopies.AddOrUpdate(this, this); else ownCopies.Remove(this); } }
+        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = value != null ? (Material[])value.Clone() : new Material[0]; instanced = false; } }
+        public Material sharedMaterial
+        {
+            get => shared.Length > 0 ? shared[0] : null;
+            set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; instanced = false; }
+        }
+        // The first read gives this renderer its own copies of its materials, as the engine does.
+        public Material[] materials
+        {
+            get
+            {
+                if (!instanced)
+                {
+                    for (int i = 0; i < shared.Length; i++)
+                        if (shared[i] != null) shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)" };
+                    instanced = true;
+                }
+                return (Material[])shared.Clone();
+            }
+            set { sharedMaterials = value; instanced = true; }
+        }
+        public Material material
+        {
+            get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
+            set { sharedMaterial = value; instanced = true; }
+        }
+
+        protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
+        public Bounds bounds => Bounds.ToWorld(transform, LocalBounds);
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        protected override Bounds LocalBounds
+        {
+            get
+            {
+                MeshFilter f = GetComponent<MeshFilter>();
+                Mesh m = f != null ? f.sharedMesh : null;
+                return m != null && m.vertexCount > 0 ? m.bounds : base.LocalBounds;
+            }
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class ParticleSystemRenderer : Renderer { }
+
+    public class Sprite : Object { }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+        public static Shader Find(string name)
+        {
+            if (!found.TryGetValue(name, out Shader s)) found[name] = s = new Shader { name = name };
+            return s;
+        }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; }
+    }
+
+    public class Mesh : Object
+    {
+        Vector3[] verts = new Vector3[0], norms = new Vector3[0];
+        int[] tris = new int[0];
+        public Bounds bounds { get; set; }
+
+        public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
+        public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
+        public int[] triangles { get => (int[])tris.Clone(); set { tris = (int[])value.Clone(); RecalculateBounds(); } }
+        public int vertexCount => verts.Length;
+
+        public void RecalculateBounds()
+        {
+            if (verts.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(verts[0], Vector3.zero);
+            foreach (Vector3 v in verts) b.Encapsulate(v);
+            bounds = b;
+        }
+
+        // Each vertex gets the sum of its triangles' area-weighted normals, normalized.
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[verts.Length];
+            for (int i = 0; i + 2 < tris.Length; i += 3)
+            {
+                Vector3 a = verts[tris[i]], face = Vector3.Cross(verts[tris[i + 1]] - a, verts[tris[i + 2]] - a);
+                n[tris[i]] += face; n[tris[i + 1]] += face; n[tris[i + 2]] += face;
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            norms = n;
+        }
+
+        internal Mesh Copy() => new Mesh { name = name + " Instance", verts = verts, norms = norms, tris = tris, bounds = bounds };
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh shared;
+        static readonly ConditionalWeakTable<MeshFilter, MeshFilter> ownCopies = new ConditionalWeakTable<MeshFilter, MeshFilter>();
+        bool own { get => ownCopies.TryGetValue(this, out _); set { if (value) ownCopies.AddOrUpdate(this, this); else ownCopies.Remove(this); } }
+        public Mesh sharedMesh { get => shared; set { shared = value; own = false; } }
+        // The first read gives this filter its own copy of the shared mesh.
+        public Mesh mesh
+        {
+            get
+            {
+                if (!own) { shared = shared != null ? shared.Copy() : new Mesh(); own = true; }
+                return shared;
+            }
+            set { shared = value; own = true; }
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool enableEmission { get; set; } = true;
+        public bool isPlaying { get; private set; }
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = true; }
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = false; }
+        ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+    }
+
+    public class Light : Behaviour { }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; }
+    }
+}
