@@ -234,6 +234,7 @@ namespace Player
                     for (Type t = c.GetType(); t != null; t = t.BaseType)
                         if (t.Name == name) { type = c.GetType(); return c; }
             type = FindType(name);
+            if (go != null && typeof(Component).IsAssignableFrom(type)) throw new Exception("no " + name + " on " + go.name);
             return null;
         }
 
@@ -324,7 +325,7 @@ namespace Player
             switch (o)
             {
                 case null: return "null";
-                case string s: return "\"" + s + "\"";
+                case string s: return "\"" + s.Replace("\n", "\\n") + "\"";
                 case Object u: return u == null ? "null (destroyed)" : u.name + " (" + u.GetType().Name + ")";
                 case float f: return f.ToString("0.###", Inv);
                 case double d: return d.ToString("0.###", Inv);

@@ -67,13 +67,15 @@ namespace Player
             return t;
         }
 
-        /// <summary>The main camera at (0, 0, -10), tagged MainCamera.</summary>
+        /// <summary>The main camera, orthographic (size 5) at (0, 0, -10), tagged MainCamera.</summary>
         public static Camera MainCamera(string path = "/Main Camera")
         {
             GameObject go = Make(path);
             go.tag = "MainCamera";
             go.transform.position = new Vector3(0, 0, -10);
-            return go.AddComponent<Camera>();
+            Camera cam = go.AddComponent<Camera>();
+            cam.orthographic = true;
+            return cam;
         }
     }
 }

@@ -98,6 +98,14 @@ public class GameLogic : MonoBehaviour
 		GameLogicStatic.mainPlayerContainer = t;
 
 		trovaUI();
+		// il pool si riempie qui: gli oggetti della scena (i dissuasori) lo leggono nel loro Awake
+		for (int i = 0; i < effetti.Length; i++) {
+			aggiungiAlPool(effetti[i], 0, true);
+		}
+		for (int i = 0; i < effettiInPool.Length; i++) {
+			aggiungiAlPool(effettiInPool[i], copieEffettiInPool[i], effettiCrescono[i]);
+		}
+		riempiPoolSublevel(GameLogicStatic.sublevelParams);
 		Debug.Log("GameLogic: " + GetCurrentCityName() + " (" + scena + ", zona " + GameLogicStatic.currentZone + ", livello " + GameLogicStatic.currentLevel + "), 3 stelle entro " + livello.secFor3stars + " s");
 	}
 
@@ -165,13 +173,6 @@ public class GameLogic : MonoBehaviour
 
 	void Start()
 	{
-		for (int i = 0; i < effetti.Length; i++) {
-			aggiungiAlPool(effetti[i], 0, true);
-		}
-		for (int i = 0; i < effettiInPool.Length; i++) {
-			aggiungiAlPool(effettiInPool[i], copieEffettiInPool[i], effettiCrescono[i]);
-		}
-		riempiPoolSublevel(GameLogicStatic.sublevelParams);
 		preparaEdifici();
 		UpdatePlayerPointsUI();
 		aggiornaTimerUI();

@@ -10,7 +10,7 @@ namespace Player
     /// </summary>
     public static class AreaMapScene
     {
-        static readonly string[] regioni = { "Oceania", "Africa", "Asia", "America", "Europa" };
+        static readonly string[] regioni = MenuMappaScene.continenti;
         static readonly Type[] aree = { typeof(AreaMapOceaniaBehaviour), typeof(AreaMapAfricaBehaviour), typeof(AreaMapAsiaBehaviour),
             typeof(AreaMapAmericaBehaviour), typeof(AreaMapEuropaBehaviour) };
         static readonly string[] grigi = { null, "KOALA_MAP_0002s_0001_Africa_Grigio", "KOALA_MAP_0003s_0001_Asia_Grigio",

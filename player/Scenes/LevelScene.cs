@@ -23,6 +23,7 @@ namespace Player
         public static void Build(string sceneName)
         {
             Prefabs();
+            Make("/ObjectPool").AddComponent<ObjectPool>();
             GameObject strada = Make("/BACKGROUND/strada");
             strada.transform.position = new Vector3(0f, 5.7f, 0f);
             strada.transform.localScale = new Vector3(400f, 1f, 40f);
@@ -37,8 +38,33 @@ namespace Player
             GameObject sound = Make("/sound");
             foreach (string s in suoni) sound.AddComponent<AudioSource>().clip = new AudioClip { name = s };
             Make("/AsciaLancio/ascia").AddComponent<Animation>();
-            Make("/ObjectPool").AddComponent<ObjectPool>();
             Make("/gameLogic").AddComponent<GameLogic>();
+            Oggetti();
+        }
+
+        // a bollard (it reads the pool in its Awake, after gameLogic's), a punchable bin, a gull going back and forth
+        static void Oggetti()
+        {
+            GameObject d = Make("/BACKGROUND/dissuasore");
+            d.transform.position = new Vector3(-6f, 6.2f, -2f);
+            d.AddComponent<BoxCollider>();
+            d.AddComponent<AudioSource>();
+            Make("/BACKGROUND/dissuasore/basePalo");
+            Make("/BACKGROUND/dissuasore/cilindroPalo").AddComponent<CapsuleCollider>();
+            Make("/BACKGROUND/dissuasore/triggerPalo").AddComponent<BoxCollider>().isTrigger = true;
+            Make("/BACKGROUND/dissuasore/ScossaPalettiAttivi");
+            foreach (Transform t in d.transform) t.localPosition = Vector3.zero;
+            d.AddComponent<BollardBehaviour>();
+            GameObject c = Make("/BACKGROUND/cestino");
+            c.transform.position = new Vector3(6f, 6.7f, -2f);
+            c.tag = "StreetObject";
+            c.AddComponent<Rigidbody>();
+            c.AddComponent<BoxCollider>();
+            c.AddComponent<ObjectsAddForce>().Explosion = Resources.Load<GameObject>("Effect/Nuvoletta");
+            GameObject g = Make("/BACKGROUND/gabbiano");
+            g.transform.position = new Vector3(0f, 30f, 0f);
+            g.AddComponent<Rigidbody>();
+            g.AddComponent<LoopForce>().Velocity = 5;
         }
 
         static GameObject Cubo(GameObject go, Vector3 scala)

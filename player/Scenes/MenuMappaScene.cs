@@ -11,7 +11,7 @@ namespace Player
     /// </summary>
     public static class MenuMappaScene
     {
-        static readonly string[] continenti = { "Oceania", "Africa", "Asia", "America", "Europa" };
+        internal static readonly string[] continenti = { "Oceania", "Africa", "Asia", "America", "Europa" };
         static readonly Vector3[] centri = { new Vector3(6.6f, -3.5f), new Vector3(0.08f, -0.6f), new Vector3(4.1f, -0.5f),
             new Vector3(-4f, -1.2f), new Vector3(0.3f, 0.75f) };
 
@@ -61,7 +61,7 @@ namespace Player
             for (int z = 0; z < continenti.Length; z++)
             {
                 string c = "/WorldMap/" + continenti[z];
-                Button(c + "/clickZone", centri[z], new Vector2(2f, 1.2f)).GetComponent<SpriteRenderer>().enabled = false;
+                Button(c + "/clickZone", centri[z], new Vector2(2f, 1.2f));
                 Sprite(c + "/shadow");
                 Level[] livelli = zc.zones[z].levels;
                 citta[z] = new GameObject[livelli.Length];
@@ -70,7 +70,7 @@ namespace Player
                     string p = c + "/" + livelli[l].scene;
                     citta[z][l] = Make(p);
                     citta[z][l].transform.position = centri[z] + new Vector3((l - (livelli.Length - 1) / 2f) * 0.8f, -1.5f);
-                    Sprite(p + "/red").transform.localPosition = Vector3.zero;
+                    Sprite(p + "/red");
                     GameObject green = Button(p + "/green", citta[z][l].transform.position, new Vector2(0.6f, 0.6f));
                     green.tag = "greenCircle";
                     TextMesh nome = Text(p + "/cityName", livelli[l].name);

@@ -39,7 +39,6 @@ namespace UnityEngine
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => EngineHost.Log("WARNING: " + Text(message));
         public static void LogError(object message) => EngineHost.Log("ERROR: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
     }
 
     public static class PlayerPrefs
@@ -77,7 +76,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Save(); }
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
 
         // Written through on every change, so the values outlive an engine reset like a restart.
         public static void Save()

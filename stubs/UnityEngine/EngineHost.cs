@@ -344,11 +344,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.owner == (object)mb && (all || (!c.invoke && (method == null || c.method == method)))) Stop(c);
         }
-        internal static void CancelInvokes(MonoBehaviour mb, string method)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-                if (c.owner == (object)mb && c.invoke && (method == null || c.method == method)) Stop(c);
-        }
 
         // ---- input ----
         sealed class Button { public bool raw, held, down, up, latchDown, latchUp; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): MonoBehaviour (life-cycle messages, coroutines, Invoke),
+// Stand-in for the Unity engine (UnityEngine): MonoBehaviour (life-cycle messages, coroutines, InvokeRepeating),
 // Coroutine and the yield instructions. Not Unity's code.
 using System.Collections;
 using System.Collections.Generic;
@@ -65,10 +65,8 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName, false);
         }
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName, false);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.Stop(routine); }
         public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null, false);
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             if (EngineHost.FindMethod(GetType(), methodName, false) == null)
@@ -81,13 +79,11 @@ namespace UnityEngine
         IEnumerator Invoker(string methodName, float time, float repeatRate)
         {
             yield return new WaitForSeconds(time);
-            do
+            while (true)
             {
                 EngineHost.Call(this, methodName);
-                if (repeatRate >= 0) yield return new WaitForSeconds(repeatRate);
-            } while (repeatRate >= 0);
+                yield return new WaitForSeconds(repeatRate);
+            }
         }
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
     }
 }

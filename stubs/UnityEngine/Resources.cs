@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Resources (assets registered by the host, text files from
-// the resources folder), TextAsset, AsyncOperation, WWW (file:// and jar:file://zip!/entry), Caching. Not Unity's code.
+// the resources folder), TextAsset, AsyncOperation, WWW (file:// and jar:file://zip!/entry). Not Unity's code.
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -10,10 +10,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; }
         public string text => content;
-        public byte[] bytes => Encoding.UTF8.GetBytes(content);
         public override string ToString() => content;
     }
 
@@ -84,10 +82,5 @@ namespace UnityEngine
             }
         }
         public void Dispose() => data = null;
-    }
-
-    public static class Caching
-    {
-        public static bool CleanCache() => true;
     }
 }

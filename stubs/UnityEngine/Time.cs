@@ -9,9 +9,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => EngineHost.FrameTime * timeScale;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float time => (float)elapsed;
         public static float realtimeSinceStartup => (float)real;
-        public static int frameCount => frame;
     }
 }
