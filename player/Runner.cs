@@ -28,7 +28,6 @@ namespace Player
             Action<string> oldLog = EngineHost.Log;
             try
             {
-                EngineHost.Log = Out;
                 EngineHost.Reset();
                 EngineHost.Log = Out;
                 touches.Clear();

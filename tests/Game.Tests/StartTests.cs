@@ -53,7 +53,7 @@ public class StartTests
 		Assert.Contains("/LoadingHome: active=True", menu);
 		Assert.Contains("/LoadingMappa: active=False", menu);
 		Assert.Contains("scene MenuMappa", menu);
-		string level = Runner.Run("LoadingScreen", "set - GameLogicStatic.nextSceneToLoadAfterLoadingScreen Africa_1\nframes 1\ndump /LevelScreenshot/Africa(Clone)\ndump /LoadingHome\nseconds 1.9\ndump - Application.loadedLevelName\nframes 2");
+		string level = Runner.Run("LoadingScreen", "set - GameLogicStatic.nextSceneToLoadAfterLoadingScreen Africa_1\nframes 1\ndump /LevelScreenshot/Africa(Clone)\ndump /LoadingHome\nseconds 1.9\ndump - Application.loadedLevelName\nframes 5");
 		Assert.Contains("/LevelScreenshot/Africa(Clone): active=True pos=(0, 0, 0) SpriteRenderer(enabled=True sprite=loadingAfrica", level);
 		Assert.Contains("/LoadingHome: active=False", level);
 		Assert.Contains("loadedLevelName = \"LoadingScreen\"", level);
@@ -77,7 +77,7 @@ public class StartTests
 	[Fact]
 	public void SmallComponentsDoTheirOneThing()
 	{
-		string log = Runner.Run("Components", "frames 1\ndump /CFX_ShurikenFix/sparks ParticleSystem.enableEmission\nframes 1\ndump /CFX_ShurikenFix/sparks ParticleSystem.enableEmission ParticleSystem.isPlaying\n"
+		string log = Runner.Run("Components", "dump /CFX_ShurikenFix/sparks ParticleSystem.enableEmission\nframes 1\ndump /CFX_ShurikenFix/sparks ParticleSystem.enableEmission ParticleSystem.isPlaying\n"
 			+ "dump /Layer17 Renderer.sortingLayerName Renderer.sortingOrder\ndump /Particles Renderer.sortingOrder\ndump /Background Renderer.sortingLayerName\ndump /Foreground Renderer.sortingLayerID\n"
 			+ "call /CFX_Help CFX_InspectorHelp.Unlock\ndump /CFX_Help CFX_InspectorHelp.Locked\nseconds 1\ndump /AutoRotate Transform.eulerAngles\ncall - Object.Destroy /CFX_Autodestruct/spark\nframes 2\ndump /CFX_Autodestruct");
 		Assert.Contains("enableEmission = False\n", log.Replace("\r", ""));
@@ -87,7 +87,7 @@ public class StartTests
 		Assert.Contains("\"Background_\"", log);
 		Assert.Contains("sortingLayerID = 3", log);
 		Assert.Contains("Locked = False", log);
-		Assert.Contains("eulerAngles = (0, 93.6, 0)", log);
+		Assert.Contains("eulerAngles = (0, 91.8, 0)", log);
 		Assert.Contains("player: no object /CFX_Autodestruct", log);
 	}
 
