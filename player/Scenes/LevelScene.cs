@@ -79,8 +79,9 @@ namespace Player
         // windows ("Fin") on the left column and walls ("Muro", no open variant) on the right
         static void Palazzo(string path, float x)
         {
+            Make(path).transform.position = new Vector3(x, 6.2f, 5f);
             GameObject edificio = Make(path + "/edificio");
-            edificio.transform.position = new Vector3(x, 6.2f, 5f);
+            edificio.transform.localPosition = Vector3.zero;
             edificio.AddComponent<Building>();
             string[] righe = { "BASE", "TOP" };
             for (int r = 0; r < 2; r++)
@@ -118,8 +119,11 @@ namespace Player
             GameObject pugno = Make("/mainPlayerContainer/colliders/pugno");
             pugno.tag = "Punch";
             pugno.AddComponent<SphereCollider>();
-            Make("/mainPlayerContainer/FollowForShield").tag = "FollowForShield";
-            Make("/mainPlayerContainer/FollowForShield").transform.localPosition = new Vector3(0f, 4f, 0f);
+            pugno.transform.localPosition = Vector3.zero;
+            foreach (Transform t in c.transform) t.localPosition = Vector3.zero;
+            GameObject ombra = Make("/mainPlayerContainer/FollowForShield");
+            ombra.tag = "FollowForShield";
+            ombra.transform.localPosition = new Vector3(0f, 4f, 0f);
             return c;
         }
 
@@ -160,12 +164,12 @@ namespace Player
             Hud("energia", -8f, 8f);
             Hud("energia/barra", 0f, 0f);
             Hud("pausePanel", 0f, 0f);
-            Text(hud + "pausePanel/cityName");
+            Text(hud + "pausePanel/cityName").transform.localPosition = new Vector3(0f, 4f, 0f);
             Hud("pausePanel/playAgainBtn", -8f, -4f);
             Hud("pausePanel/continueBtn", 0f, -4f);
             Hud("pausePanel/backToMenuBtn", 8f, -4f);
             Hud("msgBox", 0f, 0f);
-            Text(hud + "msgBox/text");
+            Text(hud + "msgBox/text").transform.localPosition = Vector3.zero;
             Text(hud + "msgBox/cityName").transform.localPosition = new Vector3(0f, 4f, 0f);
             Hud("msgBox/xBtn", 8f, 4f);
             Hud("statsPanel", 0f, 0f);
