@@ -293,6 +293,7 @@ namespace Player
         static object Convert(string s, Type t)
         {
             if (t == typeof(string)) return s;
+            if (t == typeof(Vector3)) { float[] v = s.Trim('(', ')').Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(F).ToArray(); return new Vector3(v[0], v[1], v[2]); }
             if (s == "null" && !t.IsValueType) return null;
             if (t == typeof(object)) return Value(s);
             if (t.IsEnum) return Enum.Parse(t, s, true);

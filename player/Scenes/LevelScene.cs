@@ -203,6 +203,8 @@ namespace Player
             foreach (string b in bottoni)
                 foreach (string n in new[] { b, b + "Hover" })
                     EngineHost.RegisterResource("UIElements/bottoniHUD/" + n, new Sprite { name = n });
+            foreach (string n in System.Enum.GetNames(typeof(PlayerData.tutorialType)))
+                EngineHost.RegisterResource("Background/Tutorial/" + n, new Sprite { name = n });
             foreach (string m in new[] { "Character/Materials/koala_", "Character/Materials/koala_Electrified", "Materials/lastBlockOverlay" })
                 EngineHost.RegisterResource(m, new Material { name = m.Substring(m.LastIndexOf('/') + 1) });
 

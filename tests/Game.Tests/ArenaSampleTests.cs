@@ -1,0 +1,138 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Jobs 24-29: the Arena samples' screens played from the player
+public class ArenaSampleTests
+{
+	public ArenaSampleTests()
+	{
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
+		Arena("1", "Ann", "");
+	}
+
+	static void Arena(string auid, string nickname, string players)
+	{
+		Environment.SetEnvironmentVariable("KOALA_ARENA_AUID", auid);
+		Environment.SetEnvironmentVariable("KOALA_ARENA_NICKNAME", nickname);
+		Environment.SetEnvironmentVariable("KOALA_ARENA_PLAYERS", players);
+	}
+
+	static string Play(string scene, params string[] lines) => Runner.Run(scene, "frames 2\n" + string.Join("\n", lines));
+
+	static string Press(string label) => "gui-button " + label + "\nframes 1\ngui";
+
+	static void Has(string log, params string[] parts)
+	{
+		foreach (string p in parts) Assert.Contains(p, log);
+		Assert.DoesNotContain("player: ", log);
+	}
+
+	// Job 24: consoles, local player, one and several players, ad requests
+	[Fact]
+	public void CoreSampleButtons()
+	{
+		Arena("7", "Ann", "25:Bao,31:Koko,49:Mei");
+		Has(Play("CoreSample", Press("Console (All Sections)"), Press("Get Local Player Data"), Press("Get Data For Player"),
+				Press("Get Data For Players"), Press("Play Ad Clip"), Press("Show Ad Interstitial")),
+			"Arena Auth: Ann - alreadyMet: False", "Arena console - Me: Ann (auid 7)", "Arena console - Leaderboards: 0",
+			"Arena console - Achievements: 0", "Arena Get Local Player: Ann", "Arena Get Player: Koko", "Arena Get Players: 3",
+			"ad clip requested (True)", "interstitial requested");
+	}
+
+	// Job 25: a score posted, then the boards and the board's scores listed
+	[Fact]
+	public void LeaderboardsSamplePostsAndLists()
+	{
+		Has(Play("LeaderboardsSample", "gui-text 0 5", "gui-text 1 300", Press("Post Score For Leaderboard"),
+				Press("Get Leadeboards"), Press("Get Scores For Leaderboard")),
+			"Label: Posted score: 300 - New score: 300 - Placement: 1", "Label: Title: Leaderboard 5\nLabel: ID: 5",
+			"Label: Player: Ann\nLabel: Score: 300");
+	}
+
+	// Job 26: progress reported, then the list loaded with its points
+	[Fact]
+	public void AchievementsSampleReportsAndLoads()
+	{
+		Has(Play("AchievementsSample", "gui-text 0 7", "gui-text 1 50", Press("Report Achievement"), Press("Load Achievements")),
+			"Label: New achievement percentage: 50", "Label: Achievement: Achievement 7\nLabel: ID: 7\nLabel: Points: 50");
+	}
+
+	// Job 27: connected at sign-in, a message sent in the joined room, rooms and player counts
+	[Fact]
+	public void ChatSampleSendsInJoinedRoom()
+	{
+		string log = Play("ChatSample", "gui-text 0 hello", Press("Send"), Press("Rooms list"), Press("Rooms list for player"),
+			"seconds 1.1", "gui", "gui-toolbar 2", "frames 1", "gui");
+		Has(log, "Arena Chat Connected", "Arena Chat Message Sent In Room: Room 1", "Arena Chat Rooms: 4\n",
+			"Arena Chat Rooms: 4 For Auid: 1", "Label: Room 1 - Players: 1 - Global online players: 1\nToolbar: [Room 1] Room 2 Room 3 Room 4\nLabel: Ann (1): hello",
+			"Toolbar: Room 1 Room 2 [Room 3] Room 4\nTextField[0]: hello");
+	}
+
+	// Job 28: registered, channels subscribed and listed, pushes sent, a channel removed
+	[Fact]
+	public void PushSampleSubscribesSendsUnsubscribes()
+	{
+		Arena("1", "Ann", "31:Koko");
+		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), "gui-text 0 sport", Press("Subscribe"),
+				Press("Get Subscribed Channels"), "gui-text 1 Hi", "gui-text 2 31", Press("Send to Auid"), "gui-text 3 news",
+				Press("Send to Channel"), "gui-text 0 news", Press("Unsubscribe"), Press("Get Subscribed Channels")),
+			"Label: My Auid: 1\nLabel: Push token: push-00000001\nLabel: Subscribed channels: \nnews\nsport\n\n",
+			"sent to player Koko (auid 31): Hi", "sent to channel 'news' (1 subscribed devices): Hi",
+			"Label: Subscribed channels: \nsport\n\n");
+	}
+
+	// Job 29: the empty component starts and does nothing
+	[Fact]
+	public void PlaySampleStarts()
+	{
+		Assert.Equal("scene PlaySample\n/PlaySample: active=True pos=(0, 0, 0)\n",
+			Play("PlaySample", "frames 3", "dump /PlaySample").Replace("\r", ""));
+	}
+
+	// Post adds to the score, set replaces it, set-highscore keeps the higher one
+	[Fact]
+	public void ScoreUpdateModes()
+	{
+		Has(Play("LeaderboardsSample", "gui-text 0 2", "gui-text 1 100", Press("Post Score For Leaderboard"),
+				Press("Post Score For Leaderboard"), Press("Set Score For Leaderboard"), "gui-text 1 50",
+				Press("Set Highscore For Leaderboard"), "gui-text 1 150", Press("Set Highscore For Leaderboard"),
+				Press("Get Scores For Leaderboard")),
+			"Posted score: 100 - New score: 200 - Placement: 1", "New score set: 100 - Placement: 1",
+			"New highscore set: 100 - Placement: 1 - Did overwrite: False", "New highscore set: 150 - Placement: 1 - Did overwrite: True",
+			"Label: Score: 150");
+	}
+
+	// Data for an unknown player fails; a batch with one unknown player fails whole
+	[Fact]
+	public void UnknownPlayerDataFails()
+	{
+		Arena("1", "Ann", "31:Koko");
+		Has(Play("CoreSample", Press("Get Data For Players")), "Arena Get Players Failed: Unknown player auids 25, 49");
+		Arena("1", "Ann", "");
+		Has(Play("CoreSample", Press("Get Data For Player")), "Arena Get Player Failed: Unknown player auid 31");
+	}
+
+	// A percent outside 0-100 is refused and a lower one keeps the best reported
+	[Fact]
+	public void AchievementPercentRule()
+	{
+		string log = Play("AchievementsSample", "gui-text 0 3", "gui-text 1 60", Press("Report Achievement"), "gui-text 1 150",
+			Press("Report Achievement"), "gui-text 1 -5", Press("Report Achievement"), "gui-text 1 20", Press("Report Achievement"));
+		Has(log, "Report Error: Percent 150 out of 0-100", "Report Error: Percent -5 out of 0-100");
+		Assert.DoesNotContain("percentage: 20", log);
+	}
+
+	// A failed sign-in leaves chat unconnected and the device unregistered
+	[Fact]
+	public void FailedSignInBlocksChatAndPush()
+	{
+		Arena("abc", "Ann", "");
+		Has(Play("ChatSample", Press("Send")), "Arena Auth Failed: Authentication failed: invalid auid 'abc'",
+			"Label: Connecting...", "Chat Request Failed: Send message in Room 1: chat not connected");
+		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), Press("Get Subscribed Channels")),
+			"Push Device Token Failed", "Label: Push token: -", "device not registered", "Label: Subscribed channels: \n\n");
+	}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LevelPlayTests
+{
+	const string hud = "/DISPLAY/MainCameraParent/MainCamera/HUD/", koala = "/mainPlayerContainer", anim = koala + "/koala_animations_DEF";
+	const string pal = "/BUILDINGS/area0/palazzo0/edificio/";
+	// chiude il messaggio, il koala atterra ed e' fermo
+	const string inizio = "press PlayAgain\nframes 2\nrelease PlayAgain\nseconds 1.5\nanim-state " + anim + " 0 \"Base Layer.idle\"\n";
+	const string touchX = "platform Android\nframes 1\ntouch 0 Began 960 520\ntouch 0 Ended 960 520\n";
+
+	public LevelPlayTests()
+	{
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "lp-" + Guid.NewGuid().ToString("N"));
+		GameLogicStatic.LoadPlayerData();
+		GameLogicStatic.rnd = new System.Random(7);
+	}
+
+	static string Run(string script) => Player.Runner.Run("Oceania_1", script);
+	static string Pugno(string blocco, float dopo = 0.3f) => "collide \"" + pal + blocco + "(Clone)\" " + koala + "/colliders/pugno\nseconds " + dopo + "\n";
+	static void Has(string o, params string[] parti) { foreach (string p in parti) Assert.Contains(p, o.Replace("\r", "")); }
+	static string Dump(string path, string membri = "") => "dump \"" + path + "\" " + membri + "\n";
+
+	[Fact]
+	public void StartShowsCityAndTimeThenKoalaDropsAndFirstTutorialOnce()
+	{
+		string o = Run("frames 1\n" + Dump(hud + "msgBox/cityName") + Dump(hud + "msgBox/text") + Dump(koala) + "press PlayAgain\nframes 2\n"
+			+ "release PlayAgain\nseconds 1\n" + Dump(hud + "msgBox") + Dump(koala) + Dump(hud + "noFix/tutorial"));
+		Has(o, "TextMesh(text=\"MELBOURNE\")", "\"Distruggi la città in 2 : 05\\nper ottenere 3 stelle!\"",
+			koala + ": active=True pos=(0, 31.5, -2)", "msgBox: active=False", koala + ": active=True pos=(0, 6.5, -2)",
+			"(enabled=True sprite=comandiBase");
+		o = Run(touchX + "seconds 3\n" + Dump(hud + "msgBox"));
+		Has(o, "msgBox: active=False");
+		Assert.DoesNotContain("Tutorial:", o);
+	}
+
+	[Fact]
+	public void KoalaFollowsKeysAndTouchPad()
+	{
+		string o = Run(inizio + "axis Horizontal 1\nframes 25\n" + Dump(koala) + Dump(hud + "cursori/right") + Dump(hud + "fire1")
+			+ "axis Horizontal -1\nframes 25\n" + Dump(koala, "PlayerControl.rivoltoAdestra") + "axis Horizontal 0\naxis Vertical -1\nframes 2\n"
+			+ Dump(anim, "CapsuleCollider.height") + Dump(hud + "fire1") + "axis Vertical 0\npress Fire2\nframes 2\nrelease Fire2\n"
+			+ Dump(koala, "PlayerControl.salto") + "anim-event " + anim + " onFinePreSalto\nanim-state " + anim + " 0 \"Base Layer.idle\"\nframes 2\n"
+			+ "set " + koala + " Transform.position \"-15 6.5 -2\"\ntrigger " + koala + " /BUILDINGS/area0/palazzo0/colliders/colliderAggrINT\n"
+			+ "axis Vertical 1\nframes 2\n" + Dump(hud + "fire2") + "press Fire2\nframes 1\nrelease Fire2\nanim-state " + anim + " 0 \"Base Layer.idleAggrInt\"\n"
+			+ "seconds 0.5\n" + Dump(koala, "PlayerControl.playerStatus") + Dump(hud + "fire2"));
+		Has(o, koala + ": active=True pos=(5, 6.5, -2)", "sprite=rightHover", "sprite=punchRight",
+			"pos=(0.2, 6.5, -2)\n  PlayerControl.rivoltoAdestra = False", "CapsuleCollider.height = 4.24", "sprite=punchDown",
+			"PlayerControl.salto = True", "sprite=grabUp", "PlayerControl.playerStatus = aggr_int", "sprite=slideDown");
+		// Android: il pad a sinistra; con i comandi invertiti il koala si gira e torna indietro
+		o = Run(touchX + "seconds 1.5\nanim-state " + anim + " 0 \"Base Layer.idle\"\ntouch 1 Began 350 300\nframes 25\n" + Dump(koala)
+			+ "touch 1 Ended 350 300\ncall " + koala + " PlayerControl.reverseControls 5\ntouch 1 Began 350 300\nframes 25\n" + Dump(koala));
+		Has(o, koala + ": active=True pos=(5, 6.5, -2)", koala + ": active=True pos=(0.2, 6.5, -2)");
+	}
+
+	[Fact]
+	public void PunchesDamageBlocksAndTheBuildingFallsLeavingATree()
+	{
+		string o = Run(inizio + Pugno("BASE/Fin_A_0") + Dump(hud + "punti") + Dump(pal + "BASE/Fin_A_1(Clone)", "Block.damage") + Dump(pal + "BASE/Fin_A_0(Clone)")
+			+ Pugno("BASE/Fin_A_1") + Pugno("BASE/Muro_A_0") + Pugno("BASE/Muro_A_1") + Pugno("TOP/Fin_A_0") + Pugno("TOP/Fin_A_1")
+			+ Pugno("TOP/Muro_A_0") + Pugno("TOP/Muro_A_1", 3) + Dump("/BUILDINGS/area0/palazzo0") + Dump("/BUILDINGS/area0/OffsetTree(Clone)") + Dump(hud + "punti"));
+		Has(o, "TextMesh(text=\"10\")", "Block.damage = 1", "Fin_A_0(Clone): active=False", "palazzo0: active=False",
+			"OffsetTree(Clone): active=True pos=(-15, 6.2, 5)", "TextMesh(text=\"180\")");
+	}
+
+	[Fact]
+	public void UndamagedWindowsGetItemsFromThePoolFilledByLevelData()
+	{
+		string s = inizio + "dump /ObjectPool ObjectPool.resourcesPool.Keys ObjectPool.resourcesPool.get_Item(Car).copie.Count "
+			+ "ObjectPool.resourcesPool.get_Item(Caramella).copie.Count\n" + Pugno("BASE/Fin_A_0") + "seconds 12\n"
+			+ "call \"" + pal + "BASE/Fin_A_1(Clone)\" Block.createBonus Caramella\n" + Dump(pal + "BASE/Fin_A_1(Clone)", "Block.itemOnWindow");
+		foreach (string f in new[] { pal + "TOP", "/BUILDINGS/area0/palazzo1/edificio/BASE", "/BUILDINGS/area0/palazzo1/edificio/TOP" })
+			s += Dump(f + "/Fin_A_0(Clone)", "Block.itemOnWindow MeshFilter.mesh.name");
+		string o = Run(s);
+		Has(o, "\"Car\", \"Caramella\", \"Pacchetto\", \"Frutta\", \"Sveglia\", \"Martello\", \"Fungo\", \"Vaso\"]",
+			"get_Item(Car).copie.Count = 2", "get_Item(Caramella).copie.Count = 2",
+			"Fin_A_1(Clone): active=True pos=(-20, 11.2, 5)\n  Block.itemOnWindow = null");
+		Assert.DoesNotContain("Elicottero", o);
+		Assert.Matches("itemOnWindow = (Caramella|Pacchetto|Frutta|Sveglia|Martello|Fungo) \\(GameObject\\)\r?\n  MeshFilter.mesh.name = \"Fin_AO_0 Instance\"", o);
+	}
+
+	[Fact]
+	public void BlockDamageByHitsAndBuildingFallsOnlyWhenEveryBlockIsFullyDamaged()
+	{
+		string o = Run(inizio + Pugno("BASE/Fin_A_0", 0.02f) + Pugno("BASE/Fin_A_1") + Dump(hud + "punti") + Pugno("BASE/Fin_A_1") + Pugno("BASE/Fin_A_2")
+			+ Dump(hud + "punti") + Dump(pal + "BASE/Fin_A_2(Clone)", "Block.damage") + Pugno("BASE/Muro_A_0") + Pugno("BASE/Muro_A_1", 0.6f)
+			+ Dump(pal + "TOP/Fin_A_0(Clone)", "MeshRenderer.materials") + "dump - GameLogicStatic.lastBlockOverlayMaterial.color\nframes 5\n"
+			+ "dump - GameLogicStatic.lastBlockOverlayMaterial.color\n" + Pugno("TOP/Fin_A_0") + Pugno("TOP/Muro_A_0") + Pugno("TOP/Muro_A_1", 2)
+			+ Dump(pal, "Building.notFullDamagedBlocksNum") + Dump("/BUILDINGS/area0/palazzo0") + Dump(hud + "punti"));
+		Has(o, "TextMesh(text=\"10\")", "TextMesh(text=\"20\")", "Block.damage = 2",
+			"MeshRenderer.materials = [Fin_A_0 (Instance) (Material), lastBlockOverlay (Material)]", "color = (1, 1, 1, 0)",
+			"color = (1, 1, 1, 1)", "Building.notFullDamagedBlocksNum = 1", "palazzo0: active=True", "TextMesh(text=\"70\")");
+	}
+}
