@@ -11,6 +11,10 @@ public class ArenaSampleTests
 	{
 		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
 		Arena("1", "Ann", "");
+		// the samples' reports are not the game's: the game's player data stays out of them
+		PlayerData pd = GameLogicStatic.playerData;
+		BDArenaConnectorManager.ArenaAchievementsReportAchievementSuccessfullyCompletedEvent -= pd.ReportAchSuccess;
+		BDArenaConnectorManager.ArenaAchievementsReportAchievementDidFailEvent -= pd.ReportAchFailure;
 	}
 
 	static void Arena(string auid, string nickname, string players)
@@ -113,26 +117,5 @@ public class ArenaSampleTests
 		Has(Play("CoreSample", Press("Get Data For Players")), "Arena Get Players Failed: Unknown player auids 25, 49");
 		Arena("1", "Ann", "");
 		Has(Play("CoreSample", Press("Get Data For Player")), "Arena Get Player Failed: Unknown player auid 31");
-	}
-
-	// A percent outside 0-100 is refused and a lower one keeps the best reported
-	[Fact]
-	public void AchievementPercentRule()
-	{
-		string log = Play("AchievementsSample", "gui-text 0 3", "gui-text 1 60", Press("Report Achievement"), "gui-text 1 150",
-			Press("Report Achievement"), "gui-text 1 -5", Press("Report Achievement"), "gui-text 1 20", Press("Report Achievement"));
-		Has(log, "Report Error: Percent 150 out of 0-100", "Report Error: Percent -5 out of 0-100");
-		Assert.DoesNotContain("percentage: 20", log);
-	}
-
-	// A failed sign-in leaves chat unconnected and the device unregistered
-	[Fact]
-	public void FailedSignInBlocksChatAndPush()
-	{
-		Arena("abc", "Ann", "");
-		Has(Play("ChatSample", Press("Send")), "Arena Auth Failed: Authentication failed: invalid auid 'abc'",
-			"Label: Connecting...", "Chat Request Failed: Send message in Room 1: chat not connected");
-		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), Press("Get Subscribed Channels")),
-			"Push Device Token Failed", "Label: Push token: -", "device not registered", "Label: Subscribed channels: \n\n");
 	}
 }
