@@ -3,15 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class GameLogicStaticTests
+public class GameLogicStaticTests : GameTest
 {
-	public GameLogicStaticTests()
-	{
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "gls-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.LoadPlayerData();
-	}
-
 	[Fact]
 	public void WrapStringBreaksAtWords()
 	{
@@ -41,7 +34,6 @@ public class GameLogicStaticTests
 		GameLogicStatic.playerData.lastUnlockedZone = 2;
 		GameLogicStatic.playerData.isTutorialViewed[3] = true;
 		GameLogicStatic.SavePlayerData();
-		GameLogicStatic.playerData = null;
 		GameLogicStatic.LoadPlayerData();
 		Assert.Equal(2, GameLogicStatic.playerData.lastUnlockedZone);
 		Assert.True(GameLogicStatic.playerData.isTutorialViewed[3]);

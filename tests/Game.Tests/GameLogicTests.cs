@@ -3,18 +3,11 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class GameLogicTests
+public class GameLogicTests : GameTest
 {
 	const string hud = "/DISPLAY/MainCameraParent/MainCamera/HUD/";
 	// chiude il messaggio iniziale (PlayAgain) e lascia cadere il koala
 	const string inizio = "press PlayAgain\nframes 2\nrelease PlayAgain\nframes 50\n";
-
-	public GameLogicTests()
-	{
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "gl-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.LoadPlayerData();
-	}
 
 	static string Run(string script) => Player.Runner.Run("Oceania_1", inizio + script);
 

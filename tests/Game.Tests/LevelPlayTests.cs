@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class LevelPlayTests
+public class LevelPlayTests : GameTest
 {
 	const string hud = "/DISPLAY/MainCameraParent/MainCamera/HUD/", koala = "/mainPlayerContainer", anim = koala + "/koala_animations_DEF";
 	const string pal = "/BUILDINGS/area0/palazzo0/edificio/";
@@ -13,9 +13,6 @@ public class LevelPlayTests
 
 	public LevelPlayTests()
 	{
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "lp-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.LoadPlayerData();
 		GameLogicStatic.rnd = new System.Random(7);
 	}
 

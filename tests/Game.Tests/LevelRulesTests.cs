@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using A = PlayerData.achievementType;
 
-public class LevelRulesTests
+public class LevelRulesTests : GameTest
 {
 	const string hud = "dump /DISPLAY/MainCameraParent/MainCamera/HUD/";
 	const string start = "press PlayAgain\nframes 2\nrelease PlayAgain\nframes 50\n";
@@ -18,14 +18,6 @@ public class LevelRulesTests
 	const string win = "call /gameLogic GameLogic.LevelCompletedOrGameOver true\nseconds 4\n";
 	// area 1 distrutta: media delle aree al 50%, sublevel 1
 	static readonly string sub1 = Times("call /gameLogic GameLogic.increaseDamage 1\n", 8);
-
-	public LevelRulesTests()
-	{
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "lr-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.playerData = null;
-		GameLogicStatic.LoadPlayerData();
-	}
 
 	static string Run(string script, string scene = "Oceania_1") => Player.Runner.Run(scene, script);
 	static string Times(string s, int n) => string.Concat(Enumerable.Repeat(s, n));
@@ -96,7 +88,6 @@ public class LevelRulesTests
 		Assert.Contains("Tutorial: comandiBase", o);
 		Assert.Contains("sbloccato zona 0 livello 2", o);
 		Assert.Contains("ACHIEVEMENT elettricista SBLOCCATO", o);
-		GameLogicStatic.playerData = null;
 		GameLogicStatic.LoadPlayerData();
 		o = Run(play);
 		Assert.DoesNotContain("Tutorial: comandiBase", o);

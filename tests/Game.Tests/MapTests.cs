@@ -6,15 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 6, 7, 9, 10 and the markers' unlock rule. MenuMappa's camera at rest: world (x, y) is at screen (640 + 40x, 360 + 40y)
-public class MapTests
+public class MapTests : GameTest
 {
-	public MapTests()
-	{
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "map-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.LoadPlayerData();
-		GameLogicStatic.menuLogic = GameLogicStatic.menuLogicType.home;
-	}
-
 	// the text between each marker and the next end
 	static string[] Righe(string log, string marker, string end) => log.Split(marker).Skip(1).Select(r => r.Substring(0, r.IndexOf(end)).Trim()).ToArray();
 

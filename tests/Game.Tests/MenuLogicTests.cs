@@ -5,15 +5,8 @@ using UnityEngine;
 using Xunit;
 
 // MenuMappa's camera: world (x, y) is at screen (640 + 40x, 360 + 40y)
-public class MenuLogicTests
+public class MenuLogicTests : GameTest
 {
-	public MenuLogicTests()
-	{
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
-		GameLogicStatic.LoadPlayerData();
-		GameLogicStatic.menuLogic = GameLogicStatic.menuLogicType.home;
-	}
-
 	static Vector3 Pos(string path) => GameObject.Find(path).transform.position;
 
 	[Fact]
