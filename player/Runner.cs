@@ -66,7 +66,6 @@ namespace Player
                 case "release": EngineHost.SetButton(a[1], false); break;
                 case "hold": EngineHost.SetButton(a[1], true); EngineHost.Seconds(F(a[2])); EngineHost.SetButton(a[1], false); break;
                 case "axis": EngineHost.SetAxis(a[1], F(a[2])); break;
-                case "key": EngineHost.SetKey(Enum.Parse<KeyCode>(a[1], true), a.Count < 3 || a[2] == "down"); break;
                 case "mousedown": Mouse(F(a[1]), F(a[2]), true); break;
                 case "mouseup": Mouse(F(a[1]), F(a[2]), false); break;
                 case "click": Mouse(F(a[1]), F(a[2]), true); EngineHost.Frame(); Mouse(F(a[1]), F(a[2]), false); EngineHost.Frame(); break;

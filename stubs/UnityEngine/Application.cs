@@ -9,8 +9,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        WindowsPlayer = 2, IPhonePlayer = 8, Android = 11
     }
 
     public static class Application
@@ -23,7 +22,6 @@ namespace UnityEngine
         public static string loadedLevelName => EngineHost.loadedLevelName;
         public static void LoadLevel(string name) => EngineHost.pendingScene = name;
         public static void OpenURL(string url) => EngineHost.Log("OpenURL: " + url);
-        public static void Quit() => EngineHost.Log("Application.Quit");
     }
 
     public static class Screen
@@ -43,50 +41,34 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        internal static Dictionary<string, object> cache;
+        internal static Dictionary<string, int> cache;
         static string FilePath => Path.Combine(EngineHost.PersistentDataPath, "playerprefs.txt");
 
-        static Dictionary<string, object> Prefs
+        static Dictionary<string, int> Prefs
         {
             get
             {
                 if (cache != null) return cache;
-                cache = new Dictionary<string, object>();
+                cache = new Dictionary<string, int>();
                 if (File.Exists(FilePath))
                     foreach (string line in File.ReadAllLines(FilePath))
                     {
                         string[] p = line.Split('\t');
-                        if (p.Length != 3) continue;
-                        string k = Unescape(p[1]), v = Unescape(p[2]);
-                        cache[k] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                        if (p.Length == 3 && p[0] == "i") cache[Unescape(p[1])] = int.Parse(p[2], CultureInfo.InvariantCulture);
                     }
                 return cache;
             }
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue) => Prefs.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Prefs[key] = value; Save(); }
-        public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Save(); }
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 
         // Written through on every change, so the values outlive an engine reset like a restart.
         public static void Save()
         {
             var sb = new StringBuilder();
             foreach (var e in Prefs)
-            {
-                string type = e.Value is int ? "i" : e.Value is float ? "f" : "s";
-                string v = e.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(e.Value, CultureInfo.InvariantCulture);
-                sb.Append(type).Append('\t').Append(Escape(e.Key)).Append('\t').Append(Escape(v)).Append('\n');
-            }
+                sb.Append("i\t").Append(Escape(e.Key)).Append('\t').Append(e.Value.ToString(CultureInfo.InvariantCulture)).Append('\n');
             Directory.CreateDirectory(EngineHost.PersistentDataPath);
             File.WriteAllText(FilePath, sb.ToString());
         }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the script attributes (RequireComponent, ContextMenu,
-// ExecuteInEditMode, SerializeField, HideInInspector). Not Unity's code.
+// ExecuteInEditMode, SerializeField). Not Unity's code.
 using System;
 
 namespace UnityEngine
@@ -14,8 +14,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-        public ContextMenu(string name) { menuItem = name; }
+        public ContextMenu(string name) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -23,7 +22,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
 }

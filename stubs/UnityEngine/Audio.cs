@@ -1,12 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): AudioSource, AudioClip, AudioListener. Nothing is heard; a source
-// knows what it plays and for how long. Not Unity's code.
+// knows whether it plays (until stopped). Not Unity's code.
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        // Seconds; 0 (unknown) means a clip that plays until stopped.
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioListener : Behaviour
     {
@@ -16,27 +12,13 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool playing;
-        float startTime;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
-        public void Play() => PlayDelayed(0f);
-        public void PlayDelayed(float delay) { playing = true; startTime = Time.realtimeSinceStartup + delay; }
+        public void Play() => playing = true;
         public void Stop() => playing = false;
-
-        // A clip of known length that does not loop ends once it has played at its pitch.
-        public bool isPlaying
-        {
-            get
-            {
-                if (playing && !loop && clip != null && clip.length > 0
-                    && (Time.realtimeSinceStartup - startTime) * Mathf.Abs(pitch) >= clip.length) playing = false;
-                return playing;
-            }
-        }
+        public bool isPlaying => playing;
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag => go.tag;
         internal override string GetName() => go != null ? go.name : base.GetName();
         internal override void SetName(string n) { if (go != null) go.name = n; else base.SetName(n); }
 

@@ -16,13 +16,11 @@ namespace UnityEngine
         {
             Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
             Rigidbody rs = mine != null ? mine.attachedRigidbody : self.GetComponent<Rigidbody>();
-            Rigidbody ro = theirs != null ? theirs.attachedRigidbody : other.GetComponent<Rigidbody>();
             var c = new Collision
             {
                 collider = theirs,
                 other = other,
-                relativeVelocity = (ro != null ? ro.velocity : Vector3.zero) - (rs != null ? rs.velocity : Vector3.zero),
-                contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - other.transform.position).normalized, thisCollider = mine, otherCollider = theirs } },
+                contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - other.transform.position).normalized } },
             };
             Deliver(self, rs, message, c);
         }

@@ -113,7 +113,7 @@ namespace UnityEngine
             pendingScene = null;
             loadedLevelName = name;
             foreach (GameObject g in scene.ToArray())
-                if (!g.destroyed && g.transform.parent == null && !g.dontDestroy) DestroyNow(g, true);
+                if (!g.destroyed && g.transform.parent == null) DestroyNow(g, true);
             loading = true;
             try { SceneBuilder?.Invoke(name); }
             finally { loading = false; }
@@ -354,7 +354,6 @@ namespace UnityEngine
         internal static Vector3 mousePosition;
 
         public static void SetButton(string name, bool down) => SetInput("b:" + name, down);
-        public static void SetKey(KeyCode key, bool down) => SetInput("k:" + key, down);
         public static void SetMouseButton(int b, bool down) => SetInput("m:" + b, down);
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static void SetMousePosition(Vector3 p) => mousePosition = p;

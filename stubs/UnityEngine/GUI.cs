@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4 }
 
     public class GUIStyleState
     {
@@ -14,7 +14,6 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name { get; set; } = "";
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public bool wordWrap { get; set; }
         public int fontSize { get; set; }
@@ -27,7 +26,7 @@ namespace UnityEngine
         public GUIStyle GetStyle(string styleName)
         {
             string key = styleName.ToLowerInvariant();
-            if (!styles.TryGetValue(key, out GUIStyle s)) styles[key] = s = new GUIStyle { name = styleName };
+            if (!styles.TryGetValue(key, out GUIStyle s)) styles[key] = s = new GUIStyle();
             return s;
         }
     }

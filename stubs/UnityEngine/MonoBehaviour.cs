@@ -65,7 +65,6 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName, false);
         }
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName, false);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null, false);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Object (name, null-on-destroy equality, Instantiate with
-// hierarchy cloning and reference remapping, Destroy, DontDestroyOnLoad, FindObjectsOfType). Not Unity's code.
+// hierarchy cloning and reference remapping, Destroy, FindObjectsOfType). Not Unity's code.
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -33,25 +33,12 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!Dead(obj)) EngineHost.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) EngineHost.DestroyNow(obj, true); }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (!Dead(go)) go.transform.root.gameObject.dontDestroy = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
             foreach (Object o in FindObjectsOfType(typeof(T))) list.Add((T)o);
             return list.ToArray();
-        }
-        public static Object FindObjectOfType(System.Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
         }
         public static Object[] FindObjectsOfType(System.Type type)
         {
@@ -93,7 +80,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, true) { tag = src.tag };
             go.activeSelfFlag = src.activeSelfFlag;
             map[src] = go;
             foreach (Component c in src.components)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
     public class Collider : Component
     {
@@ -77,7 +77,6 @@ namespace UnityEngine
     public class Collider2D : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public virtual bool OverlapPoint(Vector2 point) => false;
         internal bool Live => enabled && gameObject.activeInHierarchy;
@@ -104,9 +103,6 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, float distance) => Raycast(ray, out _, distance);
-        public static bool Raycast(Ray ray) => Raycast(ray, out _, Mathf.Infinity);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(new Ray(origin, direction), out _, distance);
 
         // Nearest collider whose world bounds the ray meets within distance.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
@@ -120,24 +116,9 @@ namespace UnityEngine
                 if (!b.IntersectRay(ray, out float d) || d > best) continue;
                 best = d;
                 hit = true;
-                Vector3 p = ray.GetPoint(d);
-                hitInfo = new RaycastHit { collider = c, point = p, distance = d, normal = FaceNormal(b, p) };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hit;
-        }
-
-        static Vector3 FaceNormal(Bounds b, Vector3 p)
-        {
-            Vector3 q = p - b.center, e = b.extents;
-            int axis = 0; float most = -1;
-            for (int i = 0; i < 3; i++)
-            {
-                float r = e[i] > 0 ? Mathf.Abs(q[i]) / e[i] : 0;
-                if (r > most) { most = r; axis = i; }
-            }
-            Vector3 n = Vector3.zero;
-            n[axis] = Mathf.Sign(q[axis]);
-            return n;
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)
@@ -163,14 +144,12 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool detectCollisions { get; set; } = true;
 
         public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -178,31 +157,24 @@ namespace UnityEngine
             {
                 case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / mass); break;
                 case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
+                default: velocity += force / mass; break;
             }
         }
         // The torque part is not kept: only the linear change.
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForce(force, ForceMode.Force);
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) => AddForce(force, mode);
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject => collider != null ? collider.gameObject : other;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         internal GameObject other;
     }
 

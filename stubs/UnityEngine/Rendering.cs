@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Camera, renderers, Material, Shader, Sprite, Mesh, MeshFilter,
+// Stand-in for the Unity engine (UnityEngine): Camera, renderers, Material, Sprite, Mesh, MeshFilter,
 // ParticleSystem, Light, TextMesh. Nothing is drawn: the components keep their state. Not Unity's code.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -11,9 +11,7 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        float? fixedAspect;
-        public float aspect { get => fixedAspect ?? (float)Screen.width / Screen.height; set => fixedAspect = value; }
+        public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main
         {
@@ -44,13 +42,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             Vector2 half = HalfView(local.z);
             return new Vector3((local.x / half.x + 1f) * 0.5f * Screen.width, (local.y / half.y + 1f) * 0.5f * Screen.height, local.z);
-        }
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
-            return new Ray(near, far - near);
         }
     }
 
@@ -131,35 +122,21 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public class Shader : Object
-    {
-        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-        public static Shader Find(string name)
-        {
-            if (!found.TryGetValue(name, out Shader s)) found[name] = s = new Shader { name = name };
-            return s;
-        }
-    }
-
     public class Material : Object
     {
-        public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
 
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; }
+        public Material(Material source) { name = source.name; color = source.color; }
     }
 
     public class Mesh : Object
     {
         Vector3[] verts = new Vector3[0], norms = new Vector3[0];
-        int[] tris = new int[0];
         public Bounds bounds { get; set; }
 
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
         public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
-        public int[] triangles { get => (int[])tris.Clone(); set { tris = (int[])value.Clone(); RecalculateBounds(); } }
         public int vertexCount => verts.Length;
 
         public void RecalculateBounds()
@@ -170,20 +147,10 @@ namespace UnityEngine
             bounds = b;
         }
 
-        // Each vertex gets the sum of its triangles' area-weighted normals, normalized.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[verts.Length];
-            for (int i = 0; i + 2 < tris.Length; i += 3)
-            {
-                Vector3 a = verts[tris[i]], face = Vector3.Cross(verts[tris[i + 1]] - a, verts[tris[i + 2]] - a);
-                n[tris[i]] += face; n[tris[i + 1]] += face; n[tris[i + 2]] += face;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            norms = n;
-        }
+        // A mesh here keeps no triangles, so no vertex lies on a face: every normal is zero.
+        public void RecalculateNormals() => norms = new Vector3[verts.Length];
 
-        internal Mesh Copy() => new Mesh { name = name + " Instance", verts = verts, norms = norms, tris = tris, bounds = bounds };
+        internal Mesh Copy() => new Mesh { name = name + " Instance", verts = verts, norms = norms, bounds = bounds };
     }
 
     public class MeshFilter : Component
@@ -191,7 +158,7 @@ namespace UnityEngine
         Mesh shared;
         static readonly ConditionalWeakTable<MeshFilter, MeshFilter> ownCopies = new ConditionalWeakTable<MeshFilter, MeshFilter>();
         bool own { get => ownCopies.TryGetValue(this, out _); set { if (value) ownCopies.AddOrUpdate(this, this); else ownCopies.Remove(this); } }
-        public Mesh sharedMesh { get => shared; set { shared = value; own = false; } }
+        public Mesh sharedMesh => shared;
         // The first read gives this filter its own copy of the shared mesh.
         public Mesh mesh
         {
@@ -209,10 +176,7 @@ namespace UnityEngine
         public bool enableEmission { get; set; } = true;
         public bool isPlaying { get; private set; }
 
-        public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = true; }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = false; }
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
     }
 

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -15,15 +14,10 @@ namespace UnityEngine
         public override string ToString() => content;
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1f;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {
-        public static Object Load(string path) => Load<Object>(path);
         public static T Load<T>(string path) where T : Object
         {
             if (EngineHost.resources.TryGetValue(path, out Object o)) return o as T;
@@ -51,15 +45,11 @@ namespace UnityEngine
     public class WWW : System.IDisposable
     {
         byte[] data;
-        public string url { get; }
         public string error { get; }
-        public bool isDone => true;
         public byte[] bytes => data ?? new byte[0];
-        public string text => Encoding.UTF8.GetString(bytes);
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (url.StartsWith("jar:file://"))

@@ -12,8 +12,10 @@ public class MenuLogicTests : GameTest
 	[Fact]
 	public void HomeToMapAndBack()
 	{
-		// gioca at (0, -6), then the map's MENU at (-14, -7.5)
-		string log = Runner.Run("MenuMappa", "frames 2\nclick 640 120\nseconds 1\ndump - GameLogicStatic.menuLogic\ndump /Home\nclick 80 60\nseconds 1");
+		// the hero's punch event, gioca at (0, -6), then the map's MENU at (-14, -7.5)
+		string log = Runner.Run("MenuMappa", "frames 2\nanim-event /Home/koala OnPugnoEvent\n"
+			+ "dump /menuLogic MenuLogic.GetSoundDictionary().get_Item(pugno).isPlaying\nclick 640 120\nseconds 1\ndump - GameLogicStatic.menuLogic\ndump /Home\nclick 80 60\nseconds 1");
+		Assert.Contains("get_Item(pugno).isPlaying = True", log);
 		Assert.Contains("GameLogicStatic.menuLogic = worldMap", log);
 		Assert.Contains("/Home: active=True pos=(0, 22, -1)", log);
 		Assert.Contains("MENU!!", log);
