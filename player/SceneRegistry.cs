@@ -57,6 +57,12 @@ namespace Player
             return go;
         }
 
+        /// <summary>Registers a blank sprite named n as the resource folder + n, for each name.</summary>
+        public static void SpriteResources(string folder, params string[] names)
+        {
+            foreach (string n in names) EngineHost.RegisterResource(folder + n, new UnityEngine.Sprite { name = n });
+        }
+
         /// <summary>A TextMesh object (with its MeshRenderer).</summary>
         public static TextMesh Text(string path, string text = "")
         {

@@ -57,6 +57,8 @@ public class GameLogic : MonoBehaviour
 	List<Building>[] edificiPerArea;
 	int[] danniArea, danniMaxArea;
 	List<Material> materialiLampeggianti = new List<Material>();
+	// cosa puo' uscire dalle finestre nel sublevel: 'B' bonus, 'P' powerup, 'T' oggetto lanciato, e il nome nel pool
+	List<KeyValuePair<char, string>> scelteFinestre = new List<KeyValuePair<char, string>>();
 
 	#region avvio
 
@@ -67,14 +69,7 @@ public class GameLogic : MonoBehaviour
 		zc = GameLogicStatic.getZoneCollection();
 		string scena = Application.loadedLevelName;
 		tutorial = scena == "Tutorial_DEF";
-		for (int z = 0; z < zc.zones.Length; z++) {
-			for (int l = 0; l < zc.zones[z].levels.Length; l++) {
-				if (zc.zones[z].levels[l].scene == scena) {
-					GameLogicStatic.currentZone = z;
-					GameLogicStatic.currentLevel = l;
-				}
-			}
-		}
+		GameLogicStatic.setCurrentLevelFromScene(scena);
 		livello = zc.zones[GameLogicStatic.currentZone].levels[GameLogicStatic.currentLevel];
 		GameLogicStatic.currentSublevel = 0;
 		GameLogicStatic.sublevelParams = livello.sublevels[0];
@@ -84,10 +79,7 @@ public class GameLogic : MonoBehaviour
 		}
 		initContatori();
 
-		suoni = new Dictionary<string, AudioSource>();
-		foreach (AudioSource s in GameObject.Find("sound").GetComponents<AudioSource>()) {
-			suoni[s.clip.name] = s;
-		}
+		suoni = GameLogicStatic.getSoundsByClip(GameObject.Find("sound"));
 
 		// il contenitore del koala: i pickup e i veicoli lo leggono appena si svegliano nel pool
 		Transform t = GameObject.FindWithTag("Player").transform;
@@ -116,7 +108,6 @@ public class GameLogic : MonoBehaviour
 		// laFruttaFaBene, sveglia, koalaMicologo, gondoleta, IloveLondon, inBolla, aManiNude, koalaBeone,
 		// laPunturaNo, trafficoLimitato, bennyHill, pigliateNaPastiglia, elettricista, poi i continenti
 		contatoriTarget = new int[] { 10, 5, 5, 5, 5, 5, 3, 3, 3, 10, 3, 3, 3, 1, 1, 1, 1, 1, 1 };
-		Array.Resize(ref contatoriTarget, n);
 	}
 
 	GameObject trova(string path)
@@ -195,13 +186,20 @@ public class GameLogic : MonoBehaviour
 
 	void riempiPoolSublevel(Sublevel sl)
 	{
+		scelteFinestre.Clear();
 		foreach (Vehicle v in sl.vehicles ?? new Vehicle[0]) aggiungiAlPool(v.path, v.maxInScene);
-		foreach (Bonus b in sl.bonuses ?? new Bonus[0]) aggiungiAlPool(b.path, b.maxInScene);
+		foreach (Bonus b in sl.bonuses ?? new Bonus[0]) perFinestre('B', b.path, b.maxInScene);
 		foreach (PowerUp p in sl.powerUps ?? new PowerUp[0]) {
-			foreach (string path in pathsDi(p)) aggiungiAlPool(path, p.maxInScene);
+			foreach (string path in pathsDi(p)) perFinestre('P', path, p.maxInScene);
 		}
-		foreach (PowerDown p in sl.powerDowns ?? new PowerDown[0]) aggiungiAlPool(p.path, 1);
-		foreach (ThrowableItem it in sl.items ?? new ThrowableItem[0]) aggiungiAlPool(it.path, it.maxInScene);
+		foreach (PowerDown p in sl.powerDowns ?? new PowerDown[0]) perFinestre('P', p.path, 1);
+		foreach (ThrowableItem it in sl.items ?? new ThrowableItem[0]) perFinestre('T', it.path, it.maxInScene);
+	}
+
+	void perFinestre(char tipo, string path, int quanti)
+	{
+		aggiungiAlPool(path, quanti);
+		scelteFinestre.Add(new KeyValuePair<char, string>(tipo, nomeDaPath(path)));
 	}
 
 	static List<string> pathsDi(PowerUp p)
@@ -418,23 +416,14 @@ public class GameLogic : MonoBehaviour
 		while (!livelloFinito) {
 			yield return new WaitForSeconds(secTraSpawnFinestre);
 			Block finestra = finestraLibera();
-			Sublevel sl = GameLogicStatic.sublevelParams;
-			List<string> scelte = new List<string>();
-			foreach (Bonus b in sl.bonuses ?? new Bonus[0]) scelte.Add("B" + nomeDaPath(b.path));
-			foreach (PowerUp p in sl.powerUps ?? new PowerUp[0]) {
-				foreach (string path in pathsDi(p)) scelte.Add("P" + nomeDaPath(path));
-			}
-			foreach (PowerDown p in sl.powerDowns ?? new PowerDown[0]) scelte.Add("P" + nomeDaPath(p.path));
-			foreach (ThrowableItem it in sl.items ?? new ThrowableItem[0]) scelte.Add("T" + nomeDaPath(it.path));
-			if (finestra == null || scelte.Count == 0) continue;
-			string scelta = scelte[GameLogicStatic.rnd.Next(scelte.Count)];
-			string nome = scelta.Substring(1);
-			if (scelta[0] == 'B') {
-				finestra.createBonus(nome);
-			} else if (scelta[0] == 'P') {
-				finestra.createPowerup(nome);
+			if (finestra == null || scelteFinestre.Count == 0) continue;
+			KeyValuePair<char, string> scelta = scelteFinestre[GameLogicStatic.rnd.Next(scelteFinestre.Count)];
+			if (scelta.Key == 'B') {
+				finestra.createBonus(scelta.Value);
+			} else if (scelta.Key == 'P') {
+				finestra.createPowerup(scelta.Value);
 			} else {
-				finestra.throwObject(nome);
+				finestra.throwObject(scelta.Value);
 			}
 		}
 	}

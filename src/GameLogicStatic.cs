@@ -164,6 +164,14 @@ public static class GameLogicStatic
 		return -1;
 	}
 
+	/// <summary>Le AudioSource di obj per nome della loro clip.</summary>
+	public static Dictionary<string, AudioSource> getSoundsByClip(GameObject obj)
+	{
+		Dictionary<string, AudioSource> suoni = new Dictionary<string, AudioSource>();
+		foreach (AudioSource s in obj.GetComponents<AudioSource>()) suoni[s.clip.name] = s;
+		return suoni;
+	}
+
 	public static Bounds getBoundsFromChildren(GameObject obj)
 	{
 		Renderer[] renderers = obj.transform.GetComponentsInChildren<Renderer>();
@@ -280,11 +288,17 @@ public static class GameLogicStatic
 	public static IEnumerator LoadLevelWithBridge(string name, float delaySec = 0f)
 	{
 		nextSceneToLoadAfterLoadingScreen = name;
+		setCurrentLevelFromScene(name);
+		return LoadLevel("LoadingScreen", delaySec);
+	}
+
+	/// <summary>Se scene è la scena di un livello, ne fa la zona e il livello correnti (dal sublevel 0).</summary>
+	public static void setCurrentLevelFromScene(string scene)
+	{
 		MacroZoneCollection zc = getZoneCollection();
 		for (int z = 0; zc != null && z < zc.zones.Length; z++)
 			for (int l = 0; l < zc.zones[z].levels.Length; l++)
-				if (zc.zones[z].levels[l].scene == name) { currentZone = z; currentLevel = l; currentSublevel = 0; }
-		return LoadLevel("LoadingScreen", delaySec);
+				if (zc.zones[z].levels[l].scene == scene) { currentZone = z; currentLevel = l; currentSublevel = 0; }
 	}
 
 	#endregion

@@ -39,9 +39,6 @@ public class ItemThrowBehaviour : MonoBehaviour
 	IEnumerator tornaNelPoolDopoSec(float sec)
 	{
 		yield return new WaitForSeconds(sec);
-		if (ObjectPool.shared != null) {
-			transform.parent = ObjectPool.shared.transform;
-		}
 		gameObject.SetActive(false);
 	}
 }

@@ -23,7 +23,7 @@ public class Sublevel
 	public bool vehiclesSpawnObjects;
 	public float enemyShotsVel;
 	public float enemyShotsFreq;
-	public int untilDamage;//percentuale di aree distrutte oltre la quale parte il sublevel successivo (ultimo: 100)
+	public int untilDamage;//media delle percentuali di distruzione delle aree da cui parte il sublevel successivo (ultimo: 100)
 	public Sublevel() {}
 }
 

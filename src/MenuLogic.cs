@@ -25,10 +25,7 @@ public class MenuLogic : MonoBehaviour {
 
 	void Awake () {
 		// le clip del menu, per nome, come i suoni del livello
-		suoni = new Dictionary<string, AudioSource>();
-		foreach (AudioSource s in GameObject.Find("/sound").GetComponents<AudioSource>()) {
-			suoni.Add(s.clip.name, s);
-		}
+		suoni = GameLogicStatic.getSoundsByClip(GameObject.Find("/sound"));
 	}
 
 	void Start () {
@@ -47,7 +44,6 @@ public class MenuLogic : MonoBehaviour {
 			home.transform.position = homeNascosta;
 			worldMap.ReactivateMap();
 		} else {
-			GameLogicStatic.menuLogic = GameLogicStatic.menuLogicType.home;
 			EnableHomeControls(true);
 		}
 	}

@@ -35,9 +35,6 @@ public class ObjectPool : MonoBehaviour
 
 	public void AddResource(GameObject prefab, int count, bool puoCrescere)
 	{
-		if (prefab == null) {
-			return;
-		}
 		PooledObject res;
 		if (!resourcesPool.TryGetValue(prefab.name, out res)) {
 			res = new PooledObject(prefab, puoCrescere);

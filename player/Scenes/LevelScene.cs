@@ -144,7 +144,6 @@ namespace Player
             follow.offset = new Vector3(0f, 8f, -40f);
             rig.transform.position = koala.position + follow.offset;
             Camera cam = MainCamera("/DISPLAY/MainCameraParent/MainCamera");
-            cam.orthographic = true;
             cam.orthographicSize = 9f;
             cam.transform.localPosition = Vector3.zero;
             Make(hud).transform.localPosition = new Vector3(0f, 0f, 10f);
@@ -200,11 +199,8 @@ namespace Player
 
         static void Prefabs()
         {
-            foreach (string b in bottoni)
-                foreach (string n in new[] { b, b + "Hover" })
-                    EngineHost.RegisterResource("UIElements/bottoniHUD/" + n, new Sprite { name = n });
-            foreach (string n in System.Enum.GetNames(typeof(PlayerData.tutorialType)))
-                EngineHost.RegisterResource("Background/Tutorial/" + n, new Sprite { name = n });
+            foreach (string b in bottoni) SpriteResources("UIElements/bottoniHUD/", b, b + "Hover");
+            SpriteResources("Background/Tutorial/", System.Enum.GetNames(typeof(PlayerData.tutorialType)));
             foreach (string m in new[] { "Character/Materials/koala_", "Character/Materials/koala_Electrified", "Materials/lastBlockOverlay" })
                 EngineHost.RegisterResource(m, new Material { name = m.Substring(m.LastIndexOf('/') + 1) });
 

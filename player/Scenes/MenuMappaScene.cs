@@ -19,7 +19,6 @@ namespace Player
         public static void Build(string sceneName)
         {
             Camera cam = MainCamera("/Camera");
-            cam.orthographic = true;
             cam.orthographicSize = 9f;
             Make("/Camera/loading");
             GameObject sound = Make("/sound");
@@ -126,11 +125,9 @@ namespace Player
             }
             Local(Button("/FingerSlide/backToMenu", Vector3.zero, new Vector2(2f, 1.5f)), -13f, 6f);
             f.transform.position = new Vector3(0f, -22f, -2.3f);
-            foreach (string n in Enum.GetNames(typeof(PlayerData.tutorialType)))
-            {
-                EngineHost.RegisterResource("Background/Tutorial/home/" + n, new UnityEngine.Sprite { name = n });
-                EngineHost.RegisterResource("Background/Tutorial/" + n, new UnityEngine.Sprite { name = n });
-            }
+            string[] tutorial = Enum.GetNames(typeof(PlayerData.tutorialType));
+            SpriteResources("Background/Tutorial/home/", tutorial);
+            SpriteResources("Background/Tutorial/", tutorial);
         }
     }
 }

@@ -116,7 +116,6 @@ public partial class BDArenaConnectorManager
 			ChatFail("Send message: not in room " + roomName);
 			return;
 		}
-		room.messages.Add(message);
 		BDArenaPlayerData from = S.local;
 		Raise(ref ArenaChatMessageSuccessfullySentInRoomEvent, h => h(room.name));
 		Raise(ref ArenaChatNewMessageReceivedInRoomFromPlayerEvent, h => h(message, room.name, from));

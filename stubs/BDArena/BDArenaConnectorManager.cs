@@ -22,7 +22,6 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 	{
 		public string name;
 		public List<BDArenaPlayerData> members = new List<BDArenaPlayerData>();
-		public List<string> messages = new List<string>();
 	}
 
 	class Session
@@ -35,7 +34,7 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 		public HashSet<int> chatOnline = new HashSet<int>();
 		public string pushToken;
 		public List<string> channels = new List<string>();
-		public List<string> pushesSent = new List<string>();
+		public int pushesSent;
 	}
 
 	static Session session;
@@ -60,25 +59,19 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 		}
 	}
 
-	static string Setting(string name, string fallback)
-	{
-		string value = Environment.GetEnvironmentVariable(name);
-		return string.IsNullOrEmpty(value) ? fallback : value;
-	}
-
 	/// <summary>New session: the known players from the settings, then the local player's sign-in
 	/// and the push registration of this device.</summary>
 	static void StartConnector()
 	{
 		session = new Session();
-		foreach (string entry in Setting("KOALA_ARENA_PLAYERS", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+		foreach (string entry in EngineHost.Setting("KOALA_ARENA_PLAYERS", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
 		{
 			string[] parts = entry.Split(':', 2);
 			int id;
 			if (parts.Length == 2 && int.TryParse(parts[0].Trim(), out id))
 				session.players[id] = new BDArenaPlayerData { auid = id, nickname = parts[1].Trim() };
 		}
-		string auidSetting = Setting("KOALA_ARENA_AUID", "1");
+		string auidSetting = EngineHost.Setting("KOALA_ARENA_AUID", "1");
 		int auid;
 		if (!int.TryParse(auidSetting, out auid) || auid <= 0)
 		{
@@ -87,7 +80,7 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 			Raise(ref ArenaPushRegisterDeviceTokenDidFailEvent, h => h(string.Empty, error));
 			return;
 		}
-		session.local = new BDArenaPlayerData { auid = auid, nickname = Setting("KOALA_ARENA_NICKNAME", "Player") };
+		session.local = new BDArenaPlayerData { auid = auid, nickname = EngineHost.Setting("KOALA_ARENA_NICKNAME", "Player") };
 		session.players[auid] = session.local;
 		// Whether this device has signed in this player before.
 		string metKey = "BDArenaMet_" + auid;
@@ -105,8 +98,7 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 			return;
 		foreach (Delegate d in handlers.GetInvocationList())
 		{
-			UnityEngine.Object target = d.Target as UnityEngine.Object;
-			if (d.Target is UnityEngine.Object && target == null)
+			if (d.Target is UnityEngine.Object target && target == null)
 				handlers = (T)Delegate.Remove(handlers, d);
 			else
 				call((T)d);
@@ -119,11 +111,6 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 		return S.local == null ? new BDArenaError("Local player not authenticated") : null;
 	}
 
-	static BDArenaError UnknownPlayer(int auid)
-	{
-		return new BDArenaError("Unknown player auid " + auid);
-	}
-
 	internal static BDArenaPlayerData GetLocalPlayerData()
 	{
 		return S.local;
@@ -132,13 +119,13 @@ public partial class BDArenaConnectorManager : MonoBehaviour
 	internal static void GetDataForPlayer(int auid)
 	{
 		BDArenaError error = NotSignedIn();
-		BDArenaPlayerData player;
+		BDArenaPlayerData player = null;
 		if (error == null && !S.players.TryGetValue(auid, out player))
-			error = UnknownPlayer(auid);
+			error = new BDArenaError("Unknown player auid " + auid);
 		if (error != null)
 			Raise(ref ArenaConnectorGetPlayerDataFailedEvent, h => h(error));
 		else
-			Raise(ref ArenaConnectorGetPlayerDataSuccessfullyCompletedEvent, h => h(S.players[auid]));
+			Raise(ref ArenaConnectorGetPlayerDataSuccessfullyCompletedEvent, h => h(player));
 	}
 
 	internal static void GetDataForPlayers(int[] auids)

@@ -49,7 +49,7 @@ public partial class BDArenaConnectorManager
 	internal static void GetScores(int id, int from, int count)
 	{
 		BDArenaError error = NotSignedIn();
-		Dictionary<int, int> board;
+		Dictionary<int, int> board = null;
 		if (error == null && !S.boards.TryGetValue(id, out board))
 			error = new BDArenaError("No scores on leaderboard " + id);
 		if (error != null)
@@ -57,7 +57,7 @@ public partial class BDArenaConnectorManager
 			Raise(ref ArenaLeaderboardsGetScoreForLeaderboardDidFailEvent, h => h(id, error));
 			return;
 		}
-		List<BDArenaScoreData> page = S.boards[id].OrderByDescending(e => e.Value).ThenBy(e => e.Key)
+		List<BDArenaScoreData> page = board.OrderByDescending(e => e.Value).ThenBy(e => e.Key)
 			.Skip(Math.Max(0, from)).Take(Math.Max(0, count))
 			.Select(e => new BDArenaScoreData { playerData = S.players[e.Key], score = e.Value }).ToList();
 		Raise(ref ArenaLeaderboardsGetScoreForLeaderboardSuccessfullyCompletedEvent, h => h(id, page));

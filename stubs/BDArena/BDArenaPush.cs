@@ -53,7 +53,7 @@ public partial class BDArenaConnectorManager
 			Debug.Log("Arena push not sent: unknown player auid " + auid);
 			return;
 		}
-		S.pushesSent.Add(to + ": " + data.body);
-		Debug.Log("Arena push #" + S.pushesSent.Count + " sent to " + to + ": " + data.body);
+		S.pushesSent++;
+		Debug.Log("Arena push #" + S.pushesSent + " sent to " + to + ": " + data.body);
 	}
 }

@@ -9,8 +9,7 @@ public static class GooglePlayDownloader
 {
 	public static string GetExpansionFilePath()
 	{
-		string path = Environment.GetEnvironmentVariable("KOALA_OBB_PATH");
-		return string.IsNullOrEmpty(path) ? Path.Combine(Application.persistentDataPath, "obb") : path;
+		return EngineHost.Setting("KOALA_OBB_PATH", null) ?? Path.Combine(Application.persistentDataPath, "obb");
 	}
 
 	/// <summary>The main expansion file (main.*.obb) in expansionFilePath, or null when there is none.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the video player plugin's MediaPlayerCtrl: nothing is decoded; a video "plays" for
-// m_fLength seconds of game time, then OnEnd is raised.
+// Length seconds of game time, then OnEnd is raised.
 using UnityEngine;
 
 public class MediaPlayerCtrl : MonoBehaviour
@@ -10,19 +10,17 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	/// <summary>The video played when nothing was loaded.</summary>
 	public string m_strFileName;
-	/// <summary>Starts playing by itself at Start.</summary>
-	public bool m_bAutoPlay = true;
 	/// <summary>Playing length in seconds.</summary>
-	public float m_fLength = 5f;
+	const float Length = 5f;
 
 	string url;
 	bool playing;
 	float position;
 
+	/// <summary>Starts playing by itself.</summary>
 	void Start()
 	{
-		if (m_bAutoPlay)
-			Play();
+		Play();
 	}
 
 	/// <summary>Remembers the video and rewinds; a video already playing goes on with the new one.</summary>
@@ -39,7 +37,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 		if (playing)
 			return;
 		playing = true;
-		Debug.Log("MediaPlayerCtrl: playing " + (url ?? m_strFileName) + " (" + m_fLength + " s)");
+		Debug.Log("MediaPlayerCtrl: playing " + (url ?? m_strFileName) + " (" + Length + " s)");
 	}
 
 	void Update()
@@ -47,7 +45,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 		if (!playing)
 			return;
 		position += Time.deltaTime;
-		if (position < m_fLength)
+		if (position < Length)
 			return;
 		playing = false;
 		position = 0f;

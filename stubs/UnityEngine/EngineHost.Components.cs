@@ -14,15 +14,13 @@ namespace UnityEngine
 
         static void SendCollision(GameObject self, GameObject other, Vector3 point, string message)
         {
-            Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
-            Rigidbody rs = mine != null ? mine.attachedRigidbody : self.GetComponent<Rigidbody>();
             var c = new Collision
             {
-                collider = theirs,
-                other = other,
+                collider = other.GetComponent<Collider>(),
+                gameObject = other,
                 contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - other.transform.position).normalized } },
             };
-            Deliver(self, rs, message, c);
+            Deliver(self, message, c);
         }
 
         // OnTrigger<phase>(Collider) with the other's Collider, and OnTrigger<phase>2D when both have a Collider2D.
@@ -34,17 +32,19 @@ namespace UnityEngine
 
         static void SendTrigger(GameObject self, GameObject other, string phase)
         {
-            Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
-            Rigidbody rs = mine != null ? mine.attachedRigidbody : self.GetComponent<Rigidbody>();
-            if (theirs != null) Deliver(self, rs, "OnTrigger" + phase, theirs);
+            Collider theirs = other.GetComponent<Collider>();
+            if (theirs != null) Deliver(self, "OnTrigger" + phase, theirs);
             Collider2D mine2 = self.GetComponent<Collider2D>(), theirs2 = other.GetComponent<Collider2D>();
-            if (mine2 != null && theirs2 != null) self.SendMessage("OnTrigger" + phase + "2D", theirs2, SendMessageOptions.DontRequireReceiver);
+            if (mine2 != null && theirs2 != null) self.SendMessage("OnTrigger" + phase + "2D", theirs2);
         }
 
-        static void Deliver(GameObject self, Rigidbody body, string message, object arg)
+        // To self, and to the object holding self's Rigidbody when that is another one.
+        static void Deliver(GameObject self, string message, object arg)
         {
-            self.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-            if (body != null && body.gameObject != self) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Collider mine = self.GetComponent<Collider>();
+            Rigidbody body = mine != null ? mine.attachedRigidbody : self.GetComponent<Rigidbody>();
+            self.SendMessage(message, arg);
+            if (body != null && body.gameObject != self) body.gameObject.SendMessage(message, arg);
         }
 
         public static void SetAnimatorState(Animator a, int layer, string stateName, float normalizedTime = 0)

@@ -15,7 +15,7 @@ namespace UnityEngine
         public static Action<string> Log = Console.WriteLine;
         public static Action<string> SceneBuilder;
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static string PersistentDataPath = Environment.GetEnvironmentVariable("KOALA_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "koala-player");
+        public static string PersistentDataPath = Setting("KOALA_DATA_PATH", Path.Combine(Path.GetTempPath(), "koala-player"));
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static List<string> GuiLines { get; } = new List<string>();
 
@@ -28,6 +28,13 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
         static int stamp;
         static double fixedAccum;
+
+        // A setting from the environment: the variable's value, or fallback when it is unset or empty.
+        internal static string Setting(string name, string fallback)
+        {
+            string value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
+        }
 
         // Hooks for the components' part of the host (EngineHost.Components.cs may implement them).
         static partial void ComponentsFixedUpdate();
@@ -113,7 +120,7 @@ namespace UnityEngine
             pendingScene = null;
             loadedLevelName = name;
             foreach (GameObject g in scene.ToArray())
-                if (!g.destroyed && g.transform.parent == null) DestroyNow(g, true);
+                if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
             loading = true;
             try { SceneBuilder?.Invoke(name); }
             finally { loading = false; }
@@ -128,7 +135,7 @@ namespace UnityEngine
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
 
         public static void SendAnimationEvent(GameObject go, string method, object arg = null) =>
-            go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage(method, arg);
 
         public static void PressGuiButton(string label) => GUILayout.pressed = label;
         public static void SetGuiText(int index, string text) => GUILayout.texts[index] = text;
@@ -190,39 +197,24 @@ namespace UnityEngine
                 var (o, due) = destroyQueue[i];
                 if (!Object.Dead(o) && Time.time < due - 1e-5f) continue;
                 destroyQueue.RemoveAt(i--);
-                DestroyNow(o, true);
+                DestroyNow(o);
             }
         }
 
-        internal static void DestroyNow(Object o, bool messages)
+        // OnDisable then OnDestroy to the behaviours going (a GameObject's whole subtree), their coroutines stopped.
+        internal static void DestroyNow(Object o)
         {
-            if (Object.Dead(o)) return;
-            if (o is GameObject go)
-            {
-                List<GameObject> all = Subtree(go);
-                var mbs = new List<MonoBehaviour>();
-                foreach (GameObject g in all) foreach (Component c in g.components) if (c is MonoBehaviour mb) mbs.Add(mb);
-                if (messages)
-                {
-                    foreach (MonoBehaviour mb in mbs) if (mb.live) { mb.live = false; Call(mb, "OnDisable"); }
-                    foreach (MonoBehaviour mb in mbs) if (mb.awoken) { StopCoroutines(mb, null, true); Call(mb, "OnDestroy"); }
-                }
-                foreach (MonoBehaviour mb in mbs) StopCoroutines(mb, null, true);
-                foreach (GameObject g in all) { Kill(g); scene.Remove(g); }
-                go.transform.Attach(null);
-            }
-            else if (o is Component c)
-            {
-                if (c is Transform) return;
-                if (c is MonoBehaviour mb && messages)
-                {
-                    if (mb.live) { mb.live = false; Call(mb, "OnDisable"); }
-                    if (mb.awoken) Call(mb, "OnDestroy");
-                }
-                if (c is MonoBehaviour m2) StopCoroutines(m2, null, true);
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-            }
+            if (Object.Dead(o) || o is Transform) return;
+            List<GameObject> all = o is GameObject root ? Subtree(root) : new List<GameObject>();
+            var mbs = new List<MonoBehaviour>();
+            foreach (GameObject g in all) foreach (Component c in g.components) if (c is MonoBehaviour mb) mbs.Add(mb);
+            if (o is MonoBehaviour own) mbs.Add(own);
+            foreach (MonoBehaviour mb in mbs) if (mb.live) { mb.live = false; Call(mb, "OnDisable"); }
+            foreach (MonoBehaviour mb in mbs) if (mb.awoken) Call(mb, "OnDestroy");
+            foreach (MonoBehaviour mb in mbs) StopCoroutines(mb, null, true);
+            foreach (GameObject g in all) { Kill(g); scene.Remove(g); }
+            if (o is GameObject go) go.transform.Attach(null);
+            else if (o is Component comp) { comp.destroyed = true; comp.gameObject.components.Remove(comp); }
             else o.destroyed = true;
         }
 
@@ -243,16 +235,16 @@ namespace UnityEngine
         }
 
         // Calls a message on a behaviour (private methods too); an IEnumerator result runs as a coroutine.
-        internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool withArg = false)
+        internal static void Call(MonoBehaviour mb, string name, object arg = null, bool withArg = false)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, withArg && arg != null);
-            if (m == null) return false;
+            if (m == null) return;
             ParameterInfo[] ps = m.GetParameters();
             object[] args = null;
             if (ps.Length == 1)
             {
                 Type pt = ps[0].ParameterType;
-                if (arg != null && !pt.IsInstanceOfType(arg)) { Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name); return true; }
+                if (arg != null && !pt.IsInstanceOfType(arg)) { Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name); return; }
                 args = new[] { arg ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
             }
             try
@@ -260,7 +252,6 @@ namespace UnityEngine
                 if (m.Invoke(mb, args) is IEnumerator e) StartCoroutine(mb, e, null, false);
             }
             catch (TargetInvocationException ex) { LogException(ex.InnerException); }
-            return true;
         }
 
         internal static void LogException(Exception e)

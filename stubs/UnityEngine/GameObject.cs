@@ -1,11 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject (components, activation, find by name/path/tag,
-// messages) and SendMessageOptions. Not Unity's code.
+// messages). Not Unity's code.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -79,14 +77,12 @@ namespace UnityEngine
             foreach (Transform c in go.tr.children) Collect(c.gameObject, list);
         }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // The host's messages (collisions, triggers, animation events): no receiver needed.
+        internal void SendMessage(string methodName, object value)
         {
-            bool got = false;
             if (activeInHierarchy)
                 foreach (Component c in components.ToArray())
-                    if (c is MonoBehaviour mb && !mb.destroyed) got |= EngineHost.Call(mb, methodName, value, true);
-            if (!got && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                    if (c is MonoBehaviour mb && !mb.destroyed) EngineHost.Call(mb, methodName, value, true);
         }
 
         public static GameObject Find(string name)

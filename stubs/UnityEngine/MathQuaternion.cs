@@ -82,10 +82,11 @@ namespace UnityEngine
             return new Quaternion(c.x, c.y, c.z, 1 + d).Normalized();
         }
 
-        Quaternion Normalized()
+        // Unit length; identity for a (near) zero quaternion.
+        internal Quaternion Normalized()
         {
             float m = Mathf.Sqrt(x * x + y * y + z * z + w * w);
-            return m < 1e-10f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
+            return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
         }
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static bool operator ==(Object x, Object y)
         {
             bool xn = ReferenceEquals(x, null), yn = ReferenceEquals(y, null);
-            if (xn || yn) return (xn || x.destroyed) && (yn || y.destroyed);
+            if (xn || yn) return Dead(x) && Dead(y);
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) => !(x == y);
@@ -37,18 +37,12 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
-            foreach (Object o in FindObjectsOfType(typeof(T))) list.Add((T)o);
-            return list.ToArray();
-        }
-        public static Object[] FindObjectsOfType(System.Type type)
-        {
-            var list = new List<Object>();
             foreach (GameObject go in EngineHost.scene.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) list.Add(go);
+                if (go is T g) list.Add(g);
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c)) list.Add(c);
+                    if (c is T t) list.Add(t);
             }
             return list.ToArray();
         }
@@ -106,17 +100,17 @@ namespace UnityEngine
         }
 
         // MonoBehaviours get what the engine would serialize (public or [SerializeField] fields);
-        // engine components get all their fields.
+        // engine components get all their fields but [NonSerialized] ones.
         static void CopyFields(Component s, Component d, Dictionary<object, object> map)
         {
             bool script = s is MonoBehaviour;
             for (System.Type t = s.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!script || Serialized(f)) f.SetValue(d, CopyValue(f.GetValue(s), map, 0));
+                    if (!f.IsNotSerialized && (!script || Serialized(f))) f.SetValue(d, CopyValue(f.GetValue(s), map, 0));
         }
 
         static bool Serialized(FieldInfo f) =>
-            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && SerializableType(f.FieldType);
+            (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && SerializableType(f.FieldType);
 
         static bool SerializableType(System.Type t)
         {

@@ -25,8 +25,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        internal bool Live => enabled && gameObject.activeInHierarchy;
     }
 
     public class BoxCollider : Collider
@@ -79,7 +77,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Vector2 offset { get; set; }
         public virtual bool OverlapPoint(Vector2 point) => false;
-        internal bool Live => enabled && gameObject.activeInHierarchy;
     }
 
     public class BoxCollider2D : Collider2D
@@ -95,10 +92,11 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // Enabled colliders on active objects.
         static List<Collider> Live()
         {
             var list = new List<Collider>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.Live) list.Add(c);
+            foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.enabled) list.Add(c);
             return list;
         }
 
@@ -136,7 +134,7 @@ namespace UnityEngine
         {
             Collider2D best = null;
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
-                if (c.Live && c.OverlapPoint(point) && (best == null || c.transform.position.z < best.transform.position.z)) best = c;
+                if (c.enabled && c.OverlapPoint(point) && (best == null || c.transform.position.z < best.transform.position.z)) best = c;
             return best;
         }
     }
@@ -174,8 +172,7 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public GameObject gameObject => collider != null ? collider.gameObject : other;
-        internal GameObject other;
+        public GameObject gameObject { get; internal set; }
     }
 
     public class HingeJoint : Component { }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Camera, renderers, Material, Sprite, Mesh, MeshFilter,
 // ParticleSystem, Light, TextMesh. Nothing is drawn: the components keep their state. Not Unity's code.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -18,7 +17,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -65,9 +64,8 @@ namespace UnityEngine
         }
 
         Material[] shared = new Material[0];
-        // Renderers holding their own material copies; a table, so that an Instantiate copy does not inherit it.
-        static readonly ConditionalWeakTable<Renderer, Renderer> ownCopies = new ConditionalWeakTable<Renderer, Renderer>();
-        bool instanced { get => ownCopies.TryGetValue(this, out _); set { if (value) ownCopies.AddOrUpdate(this, this); else ownCopies.Remove(this); } }
+        // Whether this renderer holds its own material copies; not serialized, so an Instantiate copy does not inherit it.
+        [System.NonSerialized] bool instanced;
         public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = value != null ? (Material[])value.Clone() : new Material[0]; instanced = false; } }
         public Material sharedMaterial
         {
@@ -156,8 +154,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh shared;
-        static readonly ConditionalWeakTable<MeshFilter, MeshFilter> ownCopies = new ConditionalWeakTable<MeshFilter, MeshFilter>();
-        bool own { get => ownCopies.TryGetValue(this, out _); set { if (value) ownCopies.AddOrUpdate(this, this); else ownCopies.Remove(this); } }
+        [System.NonSerialized] bool own;
         public Mesh sharedMesh => shared;
         // The first read gives this filter its own copy of the shared mesh.
         public Mesh mesh
@@ -176,8 +173,10 @@ namespace UnityEngine
         public bool enableEmission { get; set; } = true;
         public bool isPlaying { get; private set; }
 
-        public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = true; }
-        ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.isPlaying = true;
+        }
     }
 
     public class Light : Behaviour { }

@@ -16,23 +16,23 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Transform parent { get => par; set => SetParent(value, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        // A new parent keeps the world position, rotation and scale.
+        public Transform parent
         {
-            if (p == par || destroyed) return;
-            for (Transform t = p; t != null; t = t.par) if (t == this) return;
-            Vector3 wp = position, ws = lossyScale;
-            Quaternion wr = rotation;
-            Attach(p);
-            if (worldPositionStays)
+            get => par;
+            set
             {
+                if (value == par || destroyed) return;
+                for (Transform t = value; t != null; t = t.par) if (t == this) return;
+                Vector3 wp = position, ws = lossyScale;
+                Quaternion wr = rotation;
+                Attach(value);
                 position = wp;
                 rotation = wr;
-                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
-                lscale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+                lscale = Div(ws, value != null ? value.lossyScale : Vector3.one);
+                if (value != null && value.gameObject.asset && !gameObject.asset) EngineHost.MakeAsset(gameObject);
+                else EngineHost.Refresh(gameObject);
             }
-            if (p != null && p.gameObject.asset && !gameObject.asset) EngineHost.MakeAsset(gameObject);
-            else EngineHost.Refresh(gameObject);
         }
         internal void Attach(Transform p)
         {
@@ -60,7 +60,7 @@ namespace UnityEngine
         public Transform FindChild(string name) => Find(name);
 
         public Vector3 localPosition { get => lpos; set => lpos = value; }
-        public Quaternion localRotation { get => lrot; set => lrot = Norm(value); }
+        public Quaternion localRotation { get => lrot; set => lrot = value.Normalized(); }
         public Vector3 localScale { get => lscale; set => lscale = value; }
         public Vector3 localEulerAngles { get => lrot.eulerAngles; set => lrot = Quaternion.Euler(value); }
 
@@ -72,7 +72,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => par != null ? par.rotation * lrot : lrot;
-            set => lrot = par != null ? Norm(Quaternion.Inverse(par.rotation) * Norm(value)) : Norm(value);
+            set => lrot = par != null ? (Quaternion.Inverse(par.rotation) * value.Normalized()).Normalized() : value.Normalized();
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => par != null ? Vector3.Scale(par.lossyScale, lscale) : lscale;
@@ -86,8 +86,7 @@ namespace UnityEngine
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 v = Quaternion.Inverse(lrot) * ((par != null ? par.InverseTransformPoint(p) : p) - lpos);
-            return new Vector3(Div(v.x, lscale.x), Div(v.y, lscale.y), Div(v.z, lscale.z));
+            return Div(Quaternion.Inverse(lrot) * ((par != null ? par.InverseTransformPoint(p) : p) - lpos), lscale);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
@@ -106,11 +105,8 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
-        static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        static Quaternion Norm(Quaternion q)
-        {
-            float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
+        // Component by component; 0 where the divisor is 0.
+        static Vector3 Div(Vector3 a, Vector3 b) =>
+            new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
     }
 }
