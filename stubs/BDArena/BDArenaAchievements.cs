@@ -1,5 +1,6 @@
-// Stand-in for the Arena connector SDK's achievements: each reported achievement is kept with the
-// highest percent reported; answers through BDArenaConnectorManager's events.
+// Stand-in for the Arena connector SDK's achievements: each reported achievement is kept, for the local
+// player on the manager's saved server, with the highest percent reported; answers through
+// BDArenaConnectorManager's events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +30,7 @@ public partial class BDArenaConnectorManager
 			Raise(ref ArenaAchievementsLoadAchievementsDidFailEvent, h => h(error));
 		else
 		{
-			List<BDArenaAchievementData> list = S.achievements.Select(a => Achievement(a.Key, a.Value)).ToList();
+			List<BDArenaAchievementData> list = Mine(Srv.achievements).Select(a => Achievement(a.Key, a.Value)).ToList();
 			Raise(ref ArenaAchievementsLoadAchievementsSuccessfullyCompletedEvent, h => h(list));
 		}
 	}
@@ -44,9 +45,11 @@ public partial class BDArenaConnectorManager
 			Raise(ref ArenaAchievementsReportAchievementDidFailEvent, h => h(id, error));
 			return;
 		}
+		SortedDictionary<int, float> mine = Mine(Srv.achievements);
 		float kept;
-		if (!S.achievements.TryGetValue(id, out kept) || percent > kept)
-			S.achievements[id] = kept = percent;
+		if (!mine.TryGetValue(id, out kept) || percent > kept)
+			mine[id] = kept = percent;
+		SaveServer();
 		BDArenaAchievementData ach = Achievement(id, kept);
 		Raise(ref ArenaAchievementsReportAchievementSuccessfullyCompletedEvent, h => h(ach));
 	}

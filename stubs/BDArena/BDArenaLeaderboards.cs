@@ -1,5 +1,5 @@
-// Stand-in for the Arena connector SDK's leaderboards: one score per player per board, higher is
-// better; answers through BDArenaConnectorManager's events.
+// Stand-in for the Arena connector SDK's leaderboards: one score per player per board (every player's,
+// kept by the manager's saved server), higher is better; answers through BDArenaConnectorManager's events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +40,7 @@ public partial class BDArenaConnectorManager
 			Raise(ref ArenaLeaderboardsGetLeaderboardsDidFailEvent, h => h(error));
 			return;
 		}
-		List<BDArenaLeaderboardData> list = S.boards.Keys
+		List<BDArenaLeaderboardData> list = Srv.boards.Keys
 			.Select(id => new BDArenaLeaderboardData { leaderboardId = id, leaderboardTitle = "Leaderboard " + id }).ToList();
 		Raise(ref ArenaLeaderboardsGetLeaderboardsSuccessfullyCompletedEvent, h => h(list));
 	}
@@ -50,7 +50,7 @@ public partial class BDArenaConnectorManager
 	{
 		BDArenaError error = NotSignedIn();
 		Dictionary<int, int> board = null;
-		if (error == null && !S.boards.TryGetValue(id, out board))
+		if (error == null && !Srv.boards.TryGetValue(id, out board))
 			error = new BDArenaError("No scores on leaderboard " + id);
 		if (error != null)
 		{
@@ -76,14 +76,15 @@ public partial class BDArenaConnectorManager
 			return;
 		}
 		Dictionary<int, int> board;
-		if (!S.boards.TryGetValue(id, out board))
-			S.boards[id] = board = new Dictionary<int, int>();
+		if (!Srv.boards.TryGetValue(id, out board))
+			Srv.boards[id] = board = new Dictionary<int, int>();
 		int auid = S.local.auid;
 		int old;
 		bool had = board.TryGetValue(auid, out old);
 		bool overwrite = mode != 2 || !had || score > old;
 		if (overwrite)
 			board[auid] = mode == 0 ? old + score : score;
+		SaveServer();
 		int now = board[auid];
 		int placement = Placement(board, now);
 		if (mode == 0) Raise(ref ArenaLeaderboardsPostScoreSuccessfullyCompletedEvent, h => h(id, score, now, placement));

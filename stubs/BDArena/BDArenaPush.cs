@@ -1,7 +1,9 @@
 // Stand-in for the Arena connector SDK's push service: keeps this device's registration (made at
-// sign-in) and channel subscriptions, and records the pushes sent (logged; nothing is delivered).
+// sign-in), each player's channel subscriptions (on the manager's saved server), and records the pushes
+// sent (logged; nothing is delivered).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class BDArenaPush
@@ -21,7 +23,7 @@ public partial class BDArenaConnectorManager
 
 	internal static void GetSubscriptions()
 	{
-		List<string> channels = new List<string>(S.channels);
+		List<string> channels = S.local == null ? new List<string>() : new List<string>(Mine(Srv.channels));
 		Raise(ref ArenaPushGetSubcriptionsDidSucceedEvent, h => h(channels));
 	}
 
@@ -29,10 +31,15 @@ public partial class BDArenaConnectorManager
 	{
 		if (S.pushToken == null)
 			Debug.Log("Arena push: device not registered, channel '" + channel + "' unchanged");
-		else if (subscribe && !S.channels.Contains(channel))
-			S.channels.Add(channel);
-		else if (!subscribe)
-			S.channels.Remove(channel);
+		else
+		{
+			List<string> mine = Mine(Srv.channels);
+			if (subscribe && !mine.Contains(channel))
+				mine.Add(channel);
+			else if (!subscribe)
+				mine.Remove(channel);
+			SaveServer();
+		}
 	}
 
 	/// <summary>To a channel when channel is not null, else to the player auid.</summary>
@@ -45,7 +52,7 @@ public partial class BDArenaConnectorManager
 			return;
 		}
 		if (channel != null)
-			to = "channel '" + channel + "' (" + (S.channels.Contains(channel) ? 1 : 0) + " subscribed devices)";
+			to = "channel '" + channel + "' (" + Srv.channels.Values.Count(c => c.Contains(channel)) + " subscribed devices)";
 		else if (S.players.ContainsKey(auid))
 			to = "player " + S.players[auid].nickname + " (auid " + auid + ")";
 		else

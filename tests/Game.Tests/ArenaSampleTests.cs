@@ -46,22 +46,35 @@ public class ArenaSampleTests
 			"ad clip requested (True)", "interstitial requested");
 	}
 
-	// Job 25: a score posted, then the boards and the board's scores listed
+	// Job 25: a score posted, then the boards and the board's scores listed after the scene loads again;
+	// another player's later start places and sorts its scores against the first player's
 	[Fact]
 	public void LeaderboardsSamplePostsAndLists()
 	{
 		Has(Play("LeaderboardsSample", "gui-text 0 5", "gui-text 1 300", Press("Post Score For Leaderboard"),
-				Press("Get Leadeboards"), Press("Get Scores For Leaderboard")),
+				"scene LeaderboardsSample", "frames 2", Press("Get Leadeboards"), "gui-text 0 5", Press("Get Scores For Leaderboard")),
 			"Label: Posted score: 300 - New score: 300 - Placement: 1", "Label: Title: Leaderboard 5\nLabel: ID: 5",
 			"Label: Player: Ann\nLabel: Score: 300");
+		Arena("25", "Bao", "");
+		Has(Play("LeaderboardsSample", "gui-text 0 5", "gui-text 1 200", Press("Post Score For Leaderboard"),
+				Press("Post Score For Leaderboard"), Press("Get Scores For Leaderboard"), "scene CoreSample", "frames 2",
+				Press("Console (Leaderboards)")),
+			"New score: 200 - Placement: 2", "New score: 400 - Placement: 1",
+			"Label: Player: Bao\nLabel: Score: 400\nLabel: Player: Ann\nLabel: Score: 300",
+			"Arena console - Leaderboards: 1\n  Leaderboard 5: 2 scores - my score 400, placement 1");
 	}
 
-	// Job 26: progress reported, then the list loaded with its points
+	// Job 26: progress reported, then the list loaded with its points after the scene loads again; the
+	// console counts them for this player, not for another
 	[Fact]
 	public void AchievementsSampleReportsAndLoads()
 	{
-		Has(Play("AchievementsSample", "gui-text 0 7", "gui-text 1 50", Press("Report Achievement"), Press("Load Achievements")),
-			"Label: New achievement percentage: 50", "Label: Achievement: Achievement 7\nLabel: ID: 7\nLabel: Points: 50");
+		Has(Play("AchievementsSample", "gui-text 0 7", "gui-text 1 50", Press("Report Achievement"), "scene AchievementsSample",
+				"frames 2", Press("Load Achievements"), "scene CoreSample", "frames 2", Press("Console (Achievements)")),
+			"Label: New achievement percentage: 50", "Label: Achievement: Achievement 7\nLabel: ID: 7\nLabel: Points: 50",
+			"Arena console - Achievements: 1\n  Achievement 7: 50%");
+		Arena("25", "Bao", "");
+		Has(Play("CoreSample", Press("Console (Achievements)")), "Arena console - Achievements: 0");
 	}
 
 	// Job 27: connected at sign-in, a message sent in the joined room, rooms and player counts
@@ -75,17 +88,22 @@ public class ArenaSampleTests
 			"Toolbar: Room 1 Room 2 [Room 3] Room 4\nTextField[0]: hello");
 	}
 
-	// Job 28: registered, channels subscribed and listed, pushes sent, a channel removed
+	// Job 28: registered, channels subscribed and listed after the scene loads again, pushes sent, a channel
+	// removed; another player's channels are its own, and a push to a channel counts every player's devices
 	[Fact]
 	public void PushSampleSubscribesSendsUnsubscribes()
 	{
 		Arena("1", "Ann", "31:Koko");
-		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), "gui-text 0 sport", Press("Subscribe"),
-				Press("Get Subscribed Channels"), "gui-text 1 Hi", "gui-text 2 31", Press("Send to Auid"), "gui-text 3 news",
-				Press("Send to Channel"), "gui-text 0 news", Press("Unsubscribe"), Press("Get Subscribed Channels")),
+		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), "gui-text 0 sport", Press("Subscribe"), "scene PushSample",
+				"frames 2", Press("Get Subscribed Channels"), "gui-text 1 Hi", "gui-text 2 31", Press("Send to Auid"),
+				"gui-text 3 news", Press("Send to Channel"), "gui-text 0 news", Press("Unsubscribe"), Press("Get Subscribed Channels")),
 			"Label: My Auid: 1\nLabel: Push token: push-00000001\nLabel: Subscribed channels: \nnews\nsport\n\n",
 			"sent to player Koko (auid 31): Hi", "sent to channel 'news' (1 subscribed devices): Hi",
 			"Label: Subscribed channels: \nsport\n\n");
+		Arena("31", "Koko", "");
+		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), Press("Get Subscribed Channels"), "gui-text 1 Yo",
+				"gui-text 3 sport", Press("Send to Channel")),
+			"Label: Subscribed channels: \nnews\n\n", "sent to channel 'sport' (1 subscribed devices): Yo");
 	}
 
 	// Job 29: the empty component starts and does nothing
