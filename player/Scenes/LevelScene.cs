@@ -35,6 +35,7 @@ namespace Player
 
             GameObject koala = Koala();
             Telecamera(koala.transform);
+            Demolizione();
             GameObject sound = Make("/sound");
             foreach (string s in suoni) sound.AddComponent<AudioSource>().clip = new AudioClip { name = s };
             Make("/AsciaLancio/ascia").AddComponent<Animation>();
@@ -65,6 +66,78 @@ namespace Player
             g.transform.position = new Vector3(0f, 30f, 0f);
             g.AddComponent<Rigidbody>();
             g.AddComponent<LoopForce>().Velocity = 5;
+        }
+
+        // The first scripts of the demolition: the punch colliders that the clips of /colliders switch on (impact
+        // effect and rocks, which burst on a container), an old building that breaks in two stages and dents, one
+        // that falls at the tenth punch (its clip Falling calls OnFallingPalace) and leaves rubble with a crack
+        static void Demolizione()
+        {
+            // only the crack goes by itself (20 s); the tree and the leaves of a fallen building stay
+            GameObject crepa = Resources.Load<GameObject>("Effect/CrepaPalazzo");
+            crepa.AddComponent<CrepaSpawnHandler>();
+            GameObject botto = Prefab("Effect/PunchExplosion"), nebbia = Prefab("Effect/Fog");
+            GameObject sassi = Prefab("Effect/Rocks", typeof(Rigidbody), typeof(SphereCollider), typeof(Animator));
+            Explosion ex = sassi.AddComponent<Explosion>();
+            ex.explosionPrefab = Prefab("Effect/RocksExplosion").transform;
+            ex.explosion = Prefab("Effect/RocksFlash").transform;
+            GameObject cassonetto = Cubo(Make("/BACKGROUND/container"), new Vector3(4f, 2f, 2f));
+            cassonetto.transform.position = new Vector3(30f, 7.2f, -2f);
+            cassonetto.tag = "container";
+            cassonetto.AddComponent<BoxCollider>();
+
+            GameObject cntr = Make("/mainPlayerContainer/colliders/PugnoCntr");
+            cntr.transform.localPosition = new Vector3(0f, 7f, 3f);
+            cntr.AddComponent<SphereCollider>();
+            PugnoCntrBehaviour pc = cntr.AddComponent<PugnoCntrBehaviour>();
+            pc.Explosion = botto;
+            pc.Rocks = sassi;
+            GameObject lat = Make("/mainPlayerContainer/colliders/PugnoLat");
+            lat.transform.localPosition = new Vector3(4f, 7f, 0f);
+            lat.AddComponent<CapsuleCollider>().direction = 0;
+            PugnoLatBehaviour pl = lat.AddComponent<PugnoLatBehaviour>();
+            pl.Explosion = botto;
+            pl.Rocks = sassi;
+            pl.offsetz = -2f;
+            foreach (GameObject p in new[] { cntr, lat }) { p.tag = "Punch"; p.SetActive(false); }
+
+            Make("/BACKGROUND/palazzoVecchio").transform.position = new Vector3(-40f, 6.2f, 5f);
+            GameObject vecchio = Cubo(Make("/BACKGROUND/palazzoVecchio/edificio"), new Vector3(10f, 20f, 8f));
+            vecchio.transform.localPosition = new Vector3(0f, 10f, 0f);
+            Mesh mesh = vecchio.GetComponent<MeshFilter>().mesh;
+            Vector3[] v = new Vector3[8], n = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+            {
+                v[i] = new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f);
+                n[i] = v[i].normalized;
+            }
+            mesh.vertices = v;
+            mesh.normals = n;
+            mesh.RecalculateBounds();
+            vecchio.AddComponent<MeshCollider>().sharedMesh = mesh;
+            vecchio.AddComponent<Deformer>();
+            PalaceDestructorHandler pd = vecchio.AddComponent<PalaceDestructorHandler>();
+            pd.Player = Make("/mainPlayerContainer/koala_animations_DEF");
+            pd.Wreck_1 = Cubo(Prefab("Buildings/Wreck_1"), new Vector3(10f, 14f, 8f));
+            pd.Wreck_2 = Cubo(Prefab("Buildings/Wreck_2"), new Vector3(10f, 8f, 8f));
+            pd.Fx = Resources.Load<GameObject>("Effect/Palace");
+
+            EffectBehaviour eb = Prefab("Effect/CrolloPalazzo").AddComponent<EffectBehaviour>();
+            eb.fog = nebbia;
+            eb.crepa = crepa;
+            PostFallingBehaviour macerie = Prefab("Buildings/Macerie").AddComponent<PostFallingBehaviour>();
+            macerie.FX = nebbia;
+            macerie.crepa = crepa;
+            GameObject cadente = Make("/BACKGROUND/palazzoCadente");
+            cadente.transform.position = new Vector3(-65f, 6.2f, 5f);
+            BoxCollider bc = cadente.AddComponent<BoxCollider>();
+            bc.isTrigger = true;
+            bc.center = new Vector3(0f, 10f, 0f);
+            bc.size = new Vector3(10f, 20f, 8f);
+            PalaceFallingBehaviour pf = cadente.AddComponent<PalaceFallingBehaviour>();
+            pf.Falling = cadente.AddComponent<Animation>().clip = new AnimationClip { name = "Falling" };
+            pf.FX = eb.gameObject;
+            pf.PostFalling = macerie.gameObject;
         }
 
         static GameObject Cubo(GameObject go, Vector3 scala)
@@ -214,7 +287,7 @@ namespace Player
             foreach (string n in new[] { "Nuvoletta", "Palace", "PalacePeaces", "Glow", "Smoke01", "Smoke02", "Smoke04",
                 "CadutaPalazzo_Def", "CrepaPalazzo", "OffsetTree", "TreeEffect", "Used/Scossa", "Used/ScossaTerreno" })
             {
-                GameObject fx = Prefab("Effect/" + n, typeof(CrepaSpawnHandler));
+                GameObject fx = Prefab("Effect/" + n);
                 if (n.StartsWith("Smoke")) { fx.AddComponent<HTExplosion>(); fx.AddComponent<Light>(); }
             }
             Prefab("Effect/Scudo_Caramella_Girandola", typeof(MySmoothFollow));

@@ -56,11 +56,21 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void PunchesDamageBlocksAndTheBuildingFallsLeavingATree()
 	{
-		string o = Run(inizio + Pugno("BASE/Fin_A_0") + Dump(hud + "punti") + Dump(pal + "BASE/Fin_A_1(Clone)", "Block.damage") + Dump(pal + "BASE/Fin_A_0(Clone)")
+		// pugno centrale da appeso: la clip PugnoCntr accende il suo collider (qui lo fa l'host), che lascia l'impatto e i sassi
+		string cntr = "dump " + koala + "/colliders/PugnoCntr Transform.gameObject.SetActive";
+		string o = Run(inizio + "anim-state " + anim + " 0 \"Base Layer.punchCntr\"\nframes 1\n" + Dump(koala + "/colliders", "Animation.IsPlaying(PugnoCntr)")
+			+ cntr + "(True)\n" + Dump("/PunchExplosion(Clone)") + Dump("/Rocks(Clone)") + cntr + "(False)\nanim-state " + anim + " 0 \"Base Layer.idle\"\n"
+			+ Pugno("BASE/Fin_A_0") + Dump(hud + "punti") + Dump(pal + "BASE/Fin_A_1(Clone)", "Block.damage") + Dump(pal + "BASE/Fin_A_0(Clone)")
 			+ Pugno("BASE/Fin_A_1") + Pugno("BASE/Muro_A_0") + Pugno("BASE/Muro_A_1") + Pugno("TOP/Fin_A_0") + Pugno("TOP/Fin_A_1")
-			+ Pugno("TOP/Muro_A_0") + Pugno("TOP/Muro_A_1", 3) + Dump("/BUILDINGS/area0/palazzo0") + Dump("/BUILDINGS/area0/OffsetTree(Clone)") + Dump(hud + "punti"));
-		Has(o, "TextMesh(text=\"10\")", "Block.damage = 1", "Fin_A_0(Clone): active=False", "palazzo0: active=False",
+			+ Pugno("TOP/Muro_A_0") + Pugno("TOP/Muro_A_1", 3) + Dump("/BUILDINGS/area0/palazzo0") + Dump("/BUILDINGS/area0/OffsetTree(Clone)") + Dump(hud + "punti")
+			+ "seconds 21\nlog 21 s dopo\n" + Dump("/BUILDINGS/area0/OffsetTree(Clone)") + Dump("/BUILDINGS/area0/TreeEffect(Clone)") + Dump("/CrepaPalazzo(Clone)"));
+		Has(o, "Animation.IsPlaying(PugnoCntr) = True", "/PunchExplosion(Clone): active=True pos=(0, 13.5, -1)", "/Rocks(Clone): active=True pos=(0, 13.5, -1)",
+			"TextMesh(text=\"10\")", "Block.damage = 1", "Fin_A_0(Clone): active=False", "palazzo0: active=False",
 			"OffsetTree(Clone): active=True pos=(-15, 6.2, 5)", "TextMesh(text=\"180\")");
+		// l'albero e le foglie restano; solo la crepa se ne va da sola
+		Has(o.Substring(o.IndexOf("21 s dopo")), "OffsetTree(Clone): active=True pos=(-15, 6.2, 5)", "TreeEffect(Clone): active=True pos=(-15, 6.2, 5)",
+			"no object /CrepaPalazzo(Clone)");
+		Assert.DoesNotContain("ERROR", o);
 	}
 
 	[Fact]
