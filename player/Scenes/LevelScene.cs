@@ -119,7 +119,8 @@ namespace Player
             GameObject pugno = Make("/mainPlayerContainer/colliders/pugno");
             pugno.tag = "Punch";
             pugno.AddComponent<SphereCollider>();
-            pugno.transform.localPosition = Vector3.zero;
+            // at rest an arm's length before the chest, towards the buildings: clear of the rays cast up to 1 above the feet
+            pugno.transform.localPosition = new Vector3(0f, 4.5f, 2f);
             foreach (Transform t in c.transform) t.localPosition = Vector3.zero;
             GameObject ombra = Make("/mainPlayerContainer/FollowForShield");
             ombra.tag = "FollowForShield";

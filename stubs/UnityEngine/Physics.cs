@@ -102,7 +102,8 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, float distance) => Raycast(ray, out _, distance);
 
-        // Nearest collider whose world bounds the ray meets within distance.
+        // Nearest collider whose world bounds the ray meets within distance; as in Unity, a collider
+        // the ray starts inside is not reported.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit();
@@ -111,6 +112,7 @@ namespace UnityEngine
             foreach (Collider c in Live())
             {
                 Bounds b = c.bounds;
+                if (b.SqrDistance(ray.origin) == 0f) continue;
                 if (!b.IntersectRay(ray, out float d) || d > best) continue;
                 best = d;
                 hit = true;

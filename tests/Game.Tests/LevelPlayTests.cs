@@ -43,10 +43,17 @@ public class LevelPlayTests : GameTest
 			+ Dump(koala, "PlayerControl.salto") + "anim-event " + anim + " onFinePreSalto\nanim-state " + anim + " 0 \"Base Layer.idle\"\nframes 2\n"
 			+ "set " + koala + " Transform.position \"-15 6.5 -2\"\ntrigger " + koala + " /BUILDINGS/area0/palazzo0/colliders/colliderAggrINT\n"
 			+ "axis Vertical 1\nframes 2\n" + Dump(hud + "fire2") + "press Fire2\nframes 1\nrelease Fire2\nanim-state " + anim + " 0 \"Base Layer.idleAggrInt\"\n"
-			+ "seconds 0.5\n" + Dump(koala, "PlayerControl.playerStatus") + Dump(hud + "fire2"));
+			+ "seconds 0.5\n" + Dump(koala, "PlayerControl.playerStatus") + Dump(hud + "fire2")
+			// sul tetto scende, a destra gira sul lato e salta sul palazzo accanto
+			+ "seconds 1\naxis Vertical -1\nframes 2\n" + Dump(koala) + "axis Vertical 0\naxis Horizontal 1\nframes 2\nanim-state " + anim + " 0 \"Base Layer.climbHorzInt\"\n"
+			+ "seconds 1.5\nanim-state " + anim + " 0 \"Base Layer.idleAggrLat\"\nframes 2\n" + Dump(koala, "PlayerControl.playerStatus") + Dump(hud + "fire2")
+			+ Dump(hud + "noFix/tutorial") + "press Fire2\nframes 2\nrelease Fire2\naxis Horizontal 0\n" + Dump(koala, "PlayerControl.jumpB2B")
+			+ "seconds 1\n" + Dump(koala, "PlayerControl.playerStatus"));
 		Has(o, koala + ": active=True pos=(5, 6.5, -2)", "sprite=rightHover", "sprite=punchRight",
 			"pos=(0.2, 6.5, -2)\n  PlayerControl.rivoltoAdestra = False", "CapsuleCollider.height = 4.24", "sprite=punchDown",
-			"PlayerControl.salto = True", "sprite=grabUp", "PlayerControl.playerStatus = aggr_int", "sprite=slideDown");
+			"PlayerControl.salto = True", "sprite=grabUp", "PlayerControl.playerStatus = aggr_int", "sprite=slideDown",
+			koala + ": active=True pos=(-15, 9.8, -1.9)", "pos=(-2.8, 9.8, 2.1)\n  PlayerControl.playerStatus = aggr_dx", "sprite=jumpB2B",
+			"(enabled=True sprite=saltoB2B", "PlayerControl.jumpB2B = True", "pos=(4.5, 9.8, 2)\n  PlayerControl.playerStatus = aggr_sx");
 		// Android: il pad a sinistra; con i comandi invertiti il koala si gira e torna indietro
 		o = Run(touchX + "seconds 1.5\nanim-state " + anim + " 0 \"Base Layer.idle\"\ntouch 1 Began 350 300\nframes 25\n" + Dump(koala)
 			+ "touch 1 Ended 350 300\ncall " + koala + " PlayerControl.reverseControls 5\ntouch 1 Began 350 300\nframes 25\n" + Dump(koala));
