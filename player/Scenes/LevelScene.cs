@@ -140,6 +140,17 @@ namespace Player
             pf.PostFalling = macerie.gameObject;
         }
 
+        // a 10x10x8 block: its mesh's eight corners
+        static GameObject Blocco(GameObject go)
+        {
+            Mesh m = Cubo(go, Vector3.one).GetComponent<MeshFilter>().sharedMesh;
+            Vector3[] v = new Vector3[8];
+            for (int i = 0; i < 8; i++) v[i] = new Vector3(10f * ((i & 1) - 0.5f), 10f * ((i >> 1 & 1) - 0.5f), 8f * ((i >> 2) - 0.5f));
+            m.vertices = v;
+            m.RecalculateBounds();
+            return go;
+        }
+
         static GameObject Cubo(GameObject go, Vector3 scala)
         {
             go.transform.localScale = scala;
@@ -280,9 +291,12 @@ namespace Player
 
             foreach (string n in new[] { "Fin_A_0", "Fin_AO_0", "Fin_A_1", "Fin_A_2", "Muro_A_0", "Muro_A_1", "Muro_A_2" })
             {
-                GameObject b = Cubo(Prefab("Buildings/" + n), new Vector3(10f, 10f, 8f));
-                b.AddComponent<BoxCollider>().enabled = false;
-                if (n[0] == 'M') Cubo(Figlio(b, "bg"), Vector3.one);
+                // unscaled, the size in the mesh and the collider: an item parented to the block keeps its own scale
+                GameObject b = Blocco(Prefab("Buildings/" + n));
+                BoxCollider bc = b.AddComponent<BoxCollider>();
+                bc.size = new Vector3(10f, 10f, 8f);
+                bc.enabled = false;
+                if (n[0] == 'M') Blocco(Figlio(b, "bg"));
             }
 
             foreach (string n in new[] { "Nuvoletta", "Palace", "PalacePeaces", "Glow", "Smoke01", "Smoke02", "Smoke04",
