@@ -82,7 +82,7 @@ public class BollardBehaviour : MonoBehaviour {
             return;
 
         Collider colObj = col.collider;
-        GameObject fx1 = ObjectPool.shared.GetPooledObject(resFX1);
+        GameObject fx1 = pool.GetPooledObject(resFX1);
         fx1.transform.localPosition = Vector3.zero;
         fx1.transform.position = new Vector3(transform.position.x, transform.position.y + 3.2f, transform.position.z - 1);
         fx1.transform.rotation = new Quaternion(0, -120 , 90 , 45);

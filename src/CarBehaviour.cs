@@ -476,6 +476,8 @@ public class CarBehaviour : MonoBehaviour
                     transform.position = posizioneVeicolo;
                 }
             }
+            else if (!veicoloRibaltato && !hitVehicleInDir(Vector3.back, new Vector3(0f, 1f, -2f)))
+                StartCoroutine(sorpasso());
         }
         else if (energiaResidua != -1000)
         {

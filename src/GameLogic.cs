@@ -450,11 +450,13 @@ public class GameLogic : MonoBehaviour
 			yield return new WaitForSeconds(secTraVeicoli);
 			Vehicle[] veicoli = GameLogicStatic.sublevelParams.vehicles;
 			if (veicoli == null || veicoli.Length == 0) continue;
-			GameObject v = ObjectPool.shared.GetPooledObject(nomeDaPath(veicoli[GameLogicStatic.rnd.Next(veicoli.Length)].path));
+			string nome = nomeDaPath(veicoli[GameLogicStatic.rnd.Next(veicoli.Length)].path);
+			GameObject v = ObjectPool.shared.GetPooledObject(nome);
 			if (v == null) continue;
 			// le auto vanno verso sinistra: nascono a destra; gli oggetti volanti da un lato a caso
 			float lato = (v.GetComponent<OggettoVolanteBehaviour>() != null && GameLogicStatic.rnd.Next(2) == 0) ? -1f : 1f;
-			Vector3 pos = v.transform.position;
+			// torna sulla sua corsia (y e z del prefab): un'auto distrutta e' rimasta parcheggiata a -1000
+			Vector3 pos = ObjectPool.shared.resourcesPool[nome].gameObject.transform.position;
 			pos.x = GameLogicStatic.mainPlayerContainer.position.x + lato * distanzaSpawnVeicoli;
 			v.transform.position = pos;
 			v.SetActive(true);

@@ -28,6 +28,12 @@ public class ObjectPool : MonoBehaviour
 	public static ObjectPool shared;
 	public Dictionary<string, PooledObject> resourcesPool = new Dictionary<string, PooledObject>();
 
+	// shared c'e' appena il pool e' creato: gli oggetti della scena creati dopo lo leggono gia' nei loro campi
+	public ObjectPool()
+	{
+		shared = this;
+	}
+
 	void Awake()
 	{
 		shared = this;

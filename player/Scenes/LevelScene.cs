@@ -40,6 +40,7 @@ namespace Player
             Make("/AsciaLancio/ascia").AddComponent<Animation>();
             Make("/gameLogic").AddComponent<GameLogic>();
             Oggetti();
+            AutoEOssa();
         }
 
         // a bollard (it reads the pool in its Awake, after gameLogic's), a punchable bin, a gull going back and forth
@@ -67,11 +68,45 @@ namespace Player
             g.AddComponent<LoopForce>().Velocity = 5;
         }
 
+        // a parked car a punch wrecks (at the pavement), and the koala's bones shown while it is shocked
+        static void AutoEOssa()
+        {
+            GameObject auto = Cubo(Make("/BACKGROUND/autoParcheggiata"), new Vector3(6f, 3f, 3f));
+            auto.transform.position = new Vector3(12f, 6.2f, 2f);
+            auto.AddComponent<BoxCollider>().isTrigger = true;
+            VeicolsDestructorBehaviour vd = auto.AddComponent<VeicolsDestructorBehaviour>();
+            vd.Fx = Resources.Load<GameObject>("Effect/Nuvoletta");
+            vd.Wreck = Cubo(EngineHost.CreatePrefab("autoParcheggiataWreck"), new Vector3(6f, 2f, 3f));
+            vd.Wreck.AddComponent<Rigidbody>();
+            BonesBehaviour ossa = Make("/mainPlayerContainer/ossa").AddComponent<BonesBehaviour>();
+            ossa.Koala = Make("/mainPlayerContainer/koala_animations_DEF").GetComponent<Animator>();
+            ossa.Bones = new Material { name = "ossa" };
+            ossa.Normal = new Material { name = "scheletro" };
+            ossa.luce = Make("/mainPlayerContainer/ossa/luce");
+            ossa.luce.AddComponent<Light>();
+            GameObject scheletro = Make("/mainPlayerContainer/ossa/scheletro");
+            scheletro.tag = "MaterialToChange";
+            scheletro.AddComponent<MeshRenderer>().material = ossa.Normal;
+            foreach (Transform t in ossa.transform) t.localPosition = Vector3.zero;
+            ossa.transform.localPosition = Vector3.zero;
+        }
+
         static GameObject Cubo(GameObject go, Vector3 scala)
         {
             go.transform.localScale = scala;
             go.AddComponent<MeshFilter>().mesh = new Mesh { name = go.name };
             go.AddComponent<MeshRenderer>().material = new Material { name = go.name };
+            return go;
+        }
+
+        // a box sized by its mesh and collider at scale 1 (a pooled car's scale is put back to 1)
+        static GameObject Scatola(GameObject go, Vector3 size)
+        {
+            Mesh m = new Mesh { name = go.name, vertices = new[] { -0.5f * size, 0.5f * size } };
+            m.RecalculateBounds();
+            go.AddComponent<MeshFilter>().mesh = m;
+            go.AddComponent<MeshRenderer>().material = new Material { name = go.name };
+            go.AddComponent<BoxCollider>().size = size;
             return go;
         }
 
@@ -217,13 +252,16 @@ namespace Player
                 GameObject fx = Prefab("Effect/" + n, typeof(CrepaSpawnHandler));
                 if (n.StartsWith("Smoke")) { fx.AddComponent<HTExplosion>(); fx.AddComponent<Light>(); }
             }
+            // the enemies put these effects on the Foreground layer: they have a renderer
+            Resources.Load<GameObject>("Effect/Nuvoletta").AddComponent<ParticleSystemRenderer>();
+            Prefab("Effect/Used/CarExplosion", typeof(ParticleSystemRenderer));
             Prefab("Effect/Scudo_Caramella_Girandola", typeof(MySmoothFollow));
             GameObject shot = Prefab("Effect/Shot", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(ShotBehaviour));
             shot.tag = "EnemyShot";
             shot.GetComponent<ShotBehaviour>().shotMaxLife = 5f;
             Figlio(shot, "glow");
 
-            GameObject car = Cubo(Prefab("Vehicles/Car", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)), new Vector3(6f, 3f, 3f));
+            GameObject car = Scatola(Prefab("Vehicles/Car", typeof(Rigidbody), typeof(AudioSource)), new Vector3(6f, 3f, 1.8f));
             car.transform.position = new Vector3(0f, 6.2f, -2f);
             car.tag = "Vehicle";
             for (int i = 1; i <= 2; i++)
@@ -245,6 +283,7 @@ namespace Player
             OggettoVolanteBehaviour ov = eli.AddComponent<OggettoVolanteBehaviour>();
             ov.elicottero = ov.canShoot = true;
             ov.shotPrefabs = new GameObject[0];
+            ov.explosionFX = Resources.Load<GameObject>("Effect/Used/CarExplosion");
 
             foreach (string n in new[] { "Caramella", "Pacchetto" })
                 Pickup("Bonus/" + n).AddComponent<BonusBehaviour>();

@@ -44,6 +44,15 @@ public class LevelRulesTests : GameTest
 		Assert.Contains("27.22, ", o); // nato a 30 dal koala, gli va incontro
 		Assert.Contains("ShotBehaviour.vel = 3.5", o);
 		Assert.Equal(2, Count(o, "playerCurrentEnergy = 9"));
+		// un'auto distrutta torna sulla sua corsia; la seconda copia, nata contro la prima (che si rinomina per
+		// distinguerle) e' incastrata: distrutta quella davanti, la sorpassa dalla corsia accanto e rientra
+		string car = "/ObjectPool/Car", davanti = "/ObjectPool/Davanti", pugno = " /mainPlayerContainer/colliders/pugno\n";
+		o = Run(noSpawn + start + "seconds 3.5\n" + Times("collide " + car + pugno, 2) + "seconds 4\ndump " + car + "\nset " + car + " Transform.name Davanti\n"
+			+ "set /gameLogic GameLogic.secTraVeicoli 1000\nseconds 4\ncollide " + car + " " + davanti + "\n" + Times("collide " + davanti + pugno, 2)
+			+ "seconds 3\ndump " + car + " CarBehaviour.ingorgo\nseconds 3\ndump " + car + " CarBehaviour.ingorgo\n");
+		Assert.Matches(@"Car: active=True pos=\(29\.72, 6\.\d, -2\) MeshRenderer", o);
+		Assert.Matches(@"pos=\([\d.]+, [\d.]+, -6\)\s+CarBehaviour.ingorgo = True", o); // nella corsia accanto
+		Assert.Matches(@"pos=\(\d\.\d+, [\d.]+, -2\)\s+CarBehaviour.ingorgo = False", o); // di nuovo nella sua, ben oltre x 25
 	}
 
 	[Fact]
