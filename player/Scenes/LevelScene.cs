@@ -41,6 +41,7 @@ namespace Player
             Make("/AsciaLancio/ascia").AddComponent<Animation>();
             Make("/gameLogic").AddComponent<GameLogic>();
             Oggetti();
+            AutoEOssa();
         }
 
         // a bollard (it reads the pool in its Awake, after gameLogic's), a punchable bin, a gull going back and forth
@@ -140,15 +141,27 @@ namespace Player
             pf.PostFalling = macerie.gameObject;
         }
 
-        // a 10x10x8 block: its mesh's eight corners
-        static GameObject Blocco(GameObject go)
+        // a parked car a punch wrecks (at the pavement), and the koala's bones shown while it is shocked
+        static void AutoEOssa()
         {
-            Mesh m = Cubo(go, Vector3.one).GetComponent<MeshFilter>().sharedMesh;
-            Vector3[] v = new Vector3[8];
-            for (int i = 0; i < 8; i++) v[i] = new Vector3(10f * ((i & 1) - 0.5f), 10f * ((i >> 1 & 1) - 0.5f), 8f * ((i >> 2) - 0.5f));
-            m.vertices = v;
-            m.RecalculateBounds();
-            return go;
+            GameObject auto = Cubo(Make("/BACKGROUND/autoParcheggiata"), new Vector3(6f, 3f, 3f));
+            auto.transform.position = new Vector3(12f, 6.2f, 2f);
+            auto.AddComponent<BoxCollider>().isTrigger = true;
+            VeicolsDestructorBehaviour vd = auto.AddComponent<VeicolsDestructorBehaviour>();
+            vd.Fx = Resources.Load<GameObject>("Effect/Nuvoletta");
+            vd.Wreck = Cubo(EngineHost.CreatePrefab("autoParcheggiataWreck"), new Vector3(6f, 2f, 3f));
+            vd.Wreck.AddComponent<Rigidbody>();
+            BonesBehaviour ossa = Make("/mainPlayerContainer/ossa").AddComponent<BonesBehaviour>();
+            ossa.Koala = Make("/mainPlayerContainer/koala_animations_DEF").GetComponent<Animator>();
+            ossa.Bones = new Material { name = "ossa" };
+            ossa.Normal = new Material { name = "scheletro" };
+            ossa.luce = Make("/mainPlayerContainer/ossa/luce");
+            ossa.luce.AddComponent<Light>();
+            GameObject scheletro = Make("/mainPlayerContainer/ossa/scheletro");
+            scheletro.tag = "MaterialToChange";
+            scheletro.AddComponent<MeshRenderer>().material = ossa.Normal;
+            foreach (Transform t in ossa.transform) t.localPosition = Vector3.zero;
+            ossa.transform.localPosition = Vector3.zero;
         }
 
         static GameObject Cubo(GameObject go, Vector3 scala)
@@ -156,6 +169,18 @@ namespace Player
             go.transform.localScale = scala;
             go.AddComponent<MeshFilter>().mesh = new Mesh { name = go.name };
             go.AddComponent<MeshRenderer>().material = new Material { name = go.name };
+            return go;
+        }
+
+        // a box sized by its mesh and collider at scale 1 (a pooled car's scale is put back to 1; an item parented
+        // to a block keeps its own)
+        static GameObject Scatola(GameObject go, Vector3 size)
+        {
+            Mesh m = new Mesh { name = go.name, vertices = new[] { -0.5f * size, 0.5f * size } };
+            m.RecalculateBounds();
+            go.AddComponent<MeshFilter>().mesh = m;
+            go.AddComponent<MeshRenderer>().material = new Material { name = go.name };
+            go.AddComponent<BoxCollider>().size = size;
             return go;
         }
 
@@ -291,12 +316,9 @@ namespace Player
 
             foreach (string n in new[] { "Fin_A_0", "Fin_AO_0", "Fin_A_1", "Fin_A_2", "Muro_A_0", "Muro_A_1", "Muro_A_2" })
             {
-                // unscaled, the size in the mesh and the collider: an item parented to the block keeps its own scale
-                GameObject b = Blocco(Prefab("Buildings/" + n));
-                BoxCollider bc = b.AddComponent<BoxCollider>();
-                bc.size = new Vector3(10f, 10f, 8f);
-                bc.enabled = false;
-                if (n[0] == 'M') Blocco(Figlio(b, "bg"));
+                GameObject b = Scatola(Prefab("Buildings/" + n), new Vector3(10f, 10f, 8f));
+                b.GetComponent<BoxCollider>().enabled = false;
+                if (n[0] == 'M') Cubo(Figlio(b, "bg"), new Vector3(10f, 10f, 8f));
             }
 
             foreach (string n in new[] { "Nuvoletta", "Palace", "PalacePeaces", "Glow", "Smoke01", "Smoke02", "Smoke04",
@@ -305,13 +327,16 @@ namespace Player
                 GameObject fx = Prefab("Effect/" + n);
                 if (n.StartsWith("Smoke")) { fx.AddComponent<HTExplosion>(); fx.AddComponent<Light>(); }
             }
+            // the enemies put these effects on the Foreground layer: they have a renderer
+            Resources.Load<GameObject>("Effect/Nuvoletta").AddComponent<ParticleSystemRenderer>();
+            Prefab("Effect/Used/CarExplosion", typeof(ParticleSystemRenderer));
             Prefab("Effect/Scudo_Caramella_Girandola", typeof(MySmoothFollow));
             GameObject shot = Prefab("Effect/Shot", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(ShotBehaviour));
             shot.tag = "EnemyShot";
             shot.GetComponent<ShotBehaviour>().shotMaxLife = 5f;
             Figlio(shot, "glow");
 
-            GameObject car = Cubo(Prefab("Vehicles/Car", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)), new Vector3(6f, 3f, 3f));
+            GameObject car = Scatola(Prefab("Vehicles/Car", typeof(Rigidbody), typeof(AudioSource)), new Vector3(6f, 3f, 1.8f));
             car.transform.position = new Vector3(0f, 6.2f, -2f);
             car.tag = "Vehicle";
             for (int i = 1; i <= 2; i++)
@@ -333,6 +358,7 @@ namespace Player
             OggettoVolanteBehaviour ov = eli.AddComponent<OggettoVolanteBehaviour>();
             ov.elicottero = ov.canShoot = true;
             ov.shotPrefabs = new GameObject[0];
+            ov.explosionFX = Resources.Load<GameObject>("Effect/Used/CarExplosion");
 
             foreach (string n in new[] { "Caramella", "Pacchetto" })
                 Pickup("Bonus/" + n).AddComponent<BonusBehaviour>();
