@@ -34,11 +34,6 @@ public class ObjectPool : MonoBehaviour
 		shared = this;
 	}
 
-	void Awake()
-	{
-		shared = this;
-	}
-
 	public void AddResource(GameObject prefab, int count, bool puoCrescere)
 	{
 		PooledObject res;

@@ -74,9 +74,7 @@ namespace Player
         // that falls at the tenth punch (its clip Falling calls OnFallingPalace) and leaves rubble with a crack
         static void Demolizione()
         {
-            // only the crack goes by itself (20 s); the tree and the leaves of a fallen building stay
             GameObject crepa = Resources.Load<GameObject>("Effect/CrepaPalazzo");
-            crepa.AddComponent<CrepaSpawnHandler>();
             GameObject botto = Prefab("Effect/PunchExplosion"), nebbia = Prefab("Effect/Fog");
             GameObject sassi = Prefab("Effect/Rocks", typeof(Rigidbody), typeof(SphereCollider), typeof(Animator));
             Explosion ex = sassi.AddComponent<Explosion>();
@@ -326,9 +324,11 @@ namespace Player
             {
                 GameObject fx = Prefab("Effect/" + n);
                 if (n.StartsWith("Smoke")) { fx.AddComponent<HTExplosion>(); fx.AddComponent<Light>(); }
+                // only the crack goes by itself (20 s); the tree and the leaves of a fallen building stay
+                if (n == "CrepaPalazzo") fx.AddComponent<CrepaSpawnHandler>();
+                // the enemies put this effect on the Foreground layer: it has a renderer
+                if (n == "Nuvoletta") fx.AddComponent<ParticleSystemRenderer>();
             }
-            // the enemies put these effects on the Foreground layer: they have a renderer
-            Resources.Load<GameObject>("Effect/Nuvoletta").AddComponent<ParticleSystemRenderer>();
             Prefab("Effect/Used/CarExplosion", typeof(ParticleSystemRenderer));
             Prefab("Effect/Scudo_Caramella_Girandola", typeof(MySmoothFollow));
             GameObject shot = Prefab("Effect/Shot", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(ShotBehaviour));
