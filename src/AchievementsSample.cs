@@ -30,8 +30,7 @@ public class AchievementsSample : MonoBehaviour {
 		textStyle = new GUIStyle();
 		textStyle.normal.textColor = Color.white;
 		textStyle.fontSize = 22;
-		// Handlers are added on every Start and never removed, so this object must outlive the
-		// connector events it listens to.
+		// Added on every Start and removed in OnDestroy, so a reloaded scene leaves no stale handler.
 		BDArenaConnectorManager.ArenaAchievementsLoadAchievementsDidFailEvent += LoadAchFailure;
 		BDArenaConnectorManager.ArenaAchievementsLoadAchievementsSuccessfullyCompletedEvent += LoadAchSuccess;
 		BDArenaConnectorManager.ArenaAchievementsReportAchievementDidFailEvent += ReportAchFailure;
@@ -75,23 +74,31 @@ public class AchievementsSample : MonoBehaviour {
 		scoreFieldValue = GUILayout.TextField(scoreFieldValue, textFieldStyle, GUILayout.Height(50), GUILayout.ExpandWidth(true));
 		GUILayout.Space(10);
 		if (GUILayout.Button("Report Achievement", GUILayout.Height(50))) {
-			// Only empty input is rejected here; Convert.ToInt32 still throws on non-numeric text
-			// such as "abc" or on values outside the int range.
-			if (achFieldValue == string.Empty) {
+			// Empty or non-integer input, such as "abc" or a value outside the int range, is
+			// rejected here and nothing is sent.
+			int achId, percent;
+			if (!int.TryParse(achFieldValue, out achId)) {
 				arenaMessage = "Insert an achievement id";
 			}
-			else if (scoreFieldValue == string.Empty) {
+			else if (!int.TryParse(scoreFieldValue, out percent)) {
 				arenaMessage = "Insert a completion percentage";
 			}
 			else {
 				// The second field is sent as the completion percentage, e.g. "50" becomes 50.
-				BDArenaAchievements.ReportAchievement(Convert.ToInt32(achFieldValue), Convert.ToInt32(scoreFieldValue));
+				BDArenaAchievements.ReportAchievement(achId, percent);
 			}
 		}
 		GUILayout.FlexibleSpace();
 		GUILayout.Label(arenaMessage, centeredTextStyle);
 		GUILayout.EndVertical();
 		GUILayout.EndArea();
+	}
+	
+	void OnDestroy() {
+		BDArenaConnectorManager.ArenaAchievementsLoadAchievementsDidFailEvent -= LoadAchFailure;
+		BDArenaConnectorManager.ArenaAchievementsLoadAchievementsSuccessfullyCompletedEvent -= LoadAchSuccess;
+		BDArenaConnectorManager.ArenaAchievementsReportAchievementDidFailEvent -= ReportAchFailure;
+		BDArenaConnectorManager.ArenaAchievementsReportAchievementSuccessfullyCompletedEvent -= ReportAchSuccess;
 	}
 	
 	// === Achievements ===

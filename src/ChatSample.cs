@@ -119,6 +119,26 @@ public class ChatSample : MonoBehaviour {
 		GUILayout.EndArea();
 	}
 	
+	void OnDestroy() {
+		BDArenaConnectorManager.ArenaConnectorAuthReceivedForLocalPlayerEvent -= ArenaAuth;
+		BDArenaConnectorManager.ArenaConnectorAuthFailedForLocalPlayerEvent -= ArenaAuthFailed;
+		BDArenaConnectorManager.ArenaChatConnectionEstabilishedEvent -= ChatConnected;
+		BDArenaConnectorManager.ArenaChatConnectionDidCloseEvent -= ChatDisconnected;
+		BDArenaConnectorManager.ArenaChatConnectionFailedEvent -= ChatConnectionFailed;
+		BDArenaConnectorManager.ArenaChatRequestDidFailEvent -= ChatRequestFailed;
+		BDArenaConnectorManager.ArenaChatRoomJoinedEvent -= RoomJoined;
+		BDArenaConnectorManager.ArenaChatPlayerJoinedRoomEvent -= PlayerJoinedRoom;
+		BDArenaConnectorManager.ArenaChatPlayerLeftRoomEvent -= PlayerLeftRoom;
+		BDArenaConnectorManager.ArenaChatMessageSuccessfullySentInRoomEvent -= MessageSent;
+		BDArenaConnectorManager.ArenaChatMessageSuccessfullySentToPlayerEvent -= MessageSentToPlayer;
+		BDArenaConnectorManager.ArenaChatMessageFailedToSendBecauseLocalPlayerIsIgnoredByTargetPlayerEvent -= MessageNotSentBecausePlayerIsIgnoringMe;
+		BDArenaConnectorManager.ArenaChatNewMessageReceivedInRoomFromPlayerEvent -= MessageReceivedInRoom;
+		BDArenaConnectorManager.ArenaChatRoomsListReceivedEvent -= RoomsList;
+		BDArenaConnectorManager.ArenaChatRoomsListReceivedForPlayerEvent -= RoomsListForPlayer;
+		BDArenaConnectorManager.ArenaChatNumberOfPlayersInRoomEvent -= NumberOfPLayersInRoom;
+		BDArenaConnectorManager.ArenaChatNumberOfPlayersGlobalEvent -= NumberOfPLayersGlobal;
+	}
+	
 	// === Events ===
 
 	void RequestGlobalNumberOfPlayer() {

@@ -69,6 +69,16 @@ public class CoreSample : MonoBehaviour {
 		GUILayout.EndArea();
 	}
 	
+	void OnDestroy() {
+		BDArenaConnectorManager.ArenaConnectorAuthReceivedForLocalPlayerEvent -= ArenaAuth;
+		BDArenaConnectorManager.ArenaConnectorAuthFailedForLocalPlayerEvent -= ArenaAuthFailed;
+		BDArenaConnectorManager.ArenaConnectorProfileDidChangeForPlayerEvent -= ArenaProfileChanged;
+		BDArenaConnectorManager.ArenaConnectorGetPlayerDataSuccessfullyCompletedEvent -= ArenaGetPlayerData;
+		BDArenaConnectorManager.ArenaConnectorGetPlayerDataFailedEvent -= ArenaGetPlayerDataFailed;
+		BDArenaConnectorManager.ArenaConnectorGetPlayersDataSuccessfullyCompletedEvent -= ArenaGetPlayersData;
+		BDArenaConnectorManager.ArenaConnectorGetPlayersDataFailedEvent -= ArenaGetPlayersDataFailed;
+	}
+	
 	// === Handlers ===
 	
 	private void ArenaAuth(BDArenaPlayerData player, bool alreadyMet, bool isOffline) {

@@ -41,8 +41,8 @@ public class LeaderboardsSample : MonoBehaviour
 		textStyle.normal.textColor = Color.white;
 		textStyle.fontSize = 22;
 		
-		// Start adds handlers to static events and this class never removes them, so the manager
-		// keeps holding this component.
+		// Start adds handlers to static events and OnDestroy removes them, so the manager does not
+		// keep holding this component.
 		BDArenaConnectorManager.ArenaLeaderboardsGetLeaderboardsDidFailEvent += GetLeaderboardsFailure;
 		BDArenaConnectorManager.ArenaLeaderboardsGetLeaderboardsSuccessfullyCompletedEvent += GetLeaderboardsSuccess;
 		
@@ -115,14 +115,14 @@ public class LeaderboardsSample : MonoBehaviour
 		
 		GUILayout.Space(20);
 		
+		int leaderboardId, score;
 		textFieldValue = GUILayout.TextField(textFieldValue, textFieldStyle, GUILayout.Height(50), GUILayout.ExpandWidth(true));
 		GUILayout.Space(10);
 		
 		if(GUILayout.Button("Get Scores For Leaderboard", GUILayout.Height(50)))
 		{
-			// Only an empty field is caught here; text that is not a number makes Convert.ToInt32
-			// throw.
-			if(textFieldValue == string.Empty)
+			// An empty field or text that is not an int is caught here, and nothing is sent.
+			if(!int.TryParse(textFieldValue, out leaderboardId))
 			{
 				arenaMessage = "Insert a leaderboard id";
 			}
@@ -130,7 +130,7 @@ public class LeaderboardsSample : MonoBehaviour
 			{
 				// Asks for scores 0 to 100 on the board whose id was typed into the shared id
 				// field.
-				BDArenaLeaderboards.GetScoreForLeaderboardWithId(Convert.ToInt32(textFieldValue), 0, 100);
+				BDArenaLeaderboards.GetScoreForLeaderboardWithId(leaderboardId, 0, 100);
 			}
 		}
 		
@@ -141,11 +141,11 @@ public class LeaderboardsSample : MonoBehaviour
 		
 		if(GUILayout.Button("Post Score For Leaderboard", GUILayout.Height(50)))
 		{
-			if(textFieldValue == string.Empty)
+			if(!int.TryParse(textFieldValue, out leaderboardId))
 			{
 				arenaMessage = "Insert a leaderboard id";
 			}
-			else if(scoreFieldValue == string.Empty)
+			else if(!int.TryParse(scoreFieldValue, out score))
 			{
 				arenaMessage = "Insert a score";
 			}
@@ -153,7 +153,7 @@ public class LeaderboardsSample : MonoBehaviour
 			{
 				// The score goes first and the board id second, the reverse of the order of the
 				// fields on screen.
-				BDArenaLeaderboards.PostScore(Convert.ToInt32(scoreFieldValue), Convert.ToInt32(textFieldValue));
+				BDArenaLeaderboards.PostScore(score, leaderboardId);
 			}
 		}
 		
@@ -161,17 +161,17 @@ public class LeaderboardsSample : MonoBehaviour
 		
 		if(GUILayout.Button("Set Score For Leaderboard", GUILayout.Height(50)))
 		{
-			if(textFieldValue == string.Empty)
+			if(!int.TryParse(textFieldValue, out leaderboardId))
 			{
 				arenaMessage = "Insert a leaderboard id";
 			}
-			else if(scoreFieldValue == string.Empty)
+			else if(!int.TryParse(scoreFieldValue, out score))
 			{
 				arenaMessage = "Insert a score";
 			}
 			else
 			{
-				BDArenaLeaderboards.SetScore(Convert.ToInt32(scoreFieldValue), Convert.ToInt32(textFieldValue));
+				BDArenaLeaderboards.SetScore(score, leaderboardId);
 			}
 		}
 		
@@ -179,17 +179,17 @@ public class LeaderboardsSample : MonoBehaviour
 		
 		if(GUILayout.Button("Set Highscore For Leaderboard", GUILayout.Height(50)))
 		{
-			if(textFieldValue == string.Empty)
+			if(!int.TryParse(textFieldValue, out leaderboardId))
 			{
 				arenaMessage = "Insert a leaderboard id";
 			}
-			else if(scoreFieldValue == string.Empty)
+			else if(!int.TryParse(scoreFieldValue, out score))
 			{
 				arenaMessage = "Insert a score";
 			}
 			else
 			{
-				BDArenaLeaderboards.SetHighscore(Convert.ToInt32(scoreFieldValue), Convert.ToInt32(textFieldValue));
+				BDArenaLeaderboards.SetHighscore(score, leaderboardId);
 			}
 		}
 		
@@ -199,6 +199,24 @@ public class LeaderboardsSample : MonoBehaviour
 		
 		GUILayout.EndVertical();
 		GUILayout.EndArea();
+	}
+	
+	void OnDestroy ()
+	{
+		BDArenaConnectorManager.ArenaLeaderboardsGetLeaderboardsDidFailEvent -= GetLeaderboardsFailure;
+		BDArenaConnectorManager.ArenaLeaderboardsGetLeaderboardsSuccessfullyCompletedEvent -= GetLeaderboardsSuccess;
+		
+		BDArenaConnectorManager.ArenaLeaderboardsGetScoreForLeaderboardDidFailEvent -= GetScoreFailure;
+		BDArenaConnectorManager.ArenaLeaderboardsGetScoreForLeaderboardSuccessfullyCompletedEvent -= GetScoreSuccess;
+		
+		BDArenaConnectorManager.ArenaLeaderboardsPostScoreToLeaderboardDidFailEvent -= UpdateScoreFailure;
+		BDArenaConnectorManager.ArenaLeaderboardsPostScoreSuccessfullyCompletedEvent -= PostScoreSuccess;
+		
+		BDArenaConnectorManager.ArenaLeaderboardsSetScoreToLeaderboardDidFailEvent -= UpdateScoreFailure;
+		BDArenaConnectorManager.ArenaLeaderboardsSetScoreSuccessfullyCompletedEvent -= SetScoreSuccess;
+		
+		BDArenaConnectorManager.ArenaLeaderboardsSetHighscoreToLeaderboardDidFailEvent -= UpdateScoreFailure;
+		BDArenaConnectorManager.ArenaLeaderboardsSetHighscoreSuccessfullyCompletedEvent -= SetHighscoreSuccess;
 	}
 	
 	private void GetLeaderboardsFailure(BDArenaError error)

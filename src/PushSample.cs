@@ -108,9 +108,13 @@ public class PushSample : MonoBehaviour
 		{
 			BDArenaPushData pushData = new BDArenaPushData();
 			pushData.body = pushMessageText;
-			// The target field must hold an integer; its placeholder text makes Convert.ToInt32
-			// throw.
-			BDArenaPush.SendPushToPlayer(pushData, Convert.ToInt32(pushTargetAuid));
+			// The target field must hold an integer; with its placeholder or other text nothing
+			// is sent.
+			int targetAuid;
+			if(int.TryParse(pushTargetAuid, out targetAuid))
+			{
+				BDArenaPush.SendPushToPlayer(pushData, targetAuid);
+			}
 		}
 		
 		GUILayout.Space(20);
@@ -127,6 +131,17 @@ public class PushSample : MonoBehaviour
 		
 		GUILayout.EndVertical();
 		GUILayout.EndArea();
+	}
+	
+	void OnDestroy ()
+	{
+		BDArenaConnectorManager.ArenaConnectorAuthReceivedForLocalPlayerEvent -= ArenaAuth;
+		BDArenaConnectorManager.ArenaConnectorAuthFailedForLocalPlayerEvent -= ArenaAuthFailed;
+		
+		BDArenaConnectorManager.ArenaPushRegisterDeviceDidSucceedEvent -= DeviceTokenRegistered;
+		BDArenaConnectorManager.ArenaPushRegisterDeviceTokenDidFailEvent -= DeviceTokenError;
+		
+		BDArenaConnectorManager.ArenaPushGetSubcriptionsDidSucceedEvent -= GetSubscriptionsResponse;
 	}
 	
 	private void ArenaAuth(BDArenaPlayerData player, bool alreadyMet, bool isOffline)

@@ -64,11 +64,18 @@ public class ArenaSampleTests
 			"Arena console - Leaderboards: 1\n  Leaderboard 5: 2 scores - my score 400, placement 1");
 	}
 
-	// Job 26: progress reported, then the list loaded with its points after the scene loads again; the
-	// console counts them for this player, not for another
+	// Job 26: text that is not a number (or too large) reports nothing and the screen still draws; progress
+	// reported, then the list loaded with its points after the scene loads again; the console counts them for
+	// this player, not for another
 	[Fact]
 	public void AchievementsSampleReportsAndLoads()
 	{
+		string log = Play("AchievementsSample", "gui-text 0 abc", "gui-text 1 50", Press("Report Achievement"), "gui-text 0 7",
+			"gui-text 1 99999999999", Press("Report Achievement"));
+		Has(log, "TextField[1]: 50\nButton: Report Achievement\nLabel: Insert an achievement id",
+			"TextField[1]: 99999999999\nButton: Report Achievement\nLabel: Insert a completion percentage");
+		Assert.DoesNotContain("ERROR: ", log);
+		Assert.DoesNotContain("New achievement percentage", log);
 		Has(Play("AchievementsSample", "gui-text 0 7", "gui-text 1 50", Press("Report Achievement"), "scene AchievementsSample",
 				"frames 2", Press("Load Achievements"), "scene CoreSample", "frames 2", Press("Console (Achievements)")),
 			"Label: New achievement percentage: 50", "Label: Achievement: Achievement 7\nLabel: ID: 7\nLabel: Points: 50",
@@ -88,18 +95,22 @@ public class ArenaSampleTests
 			"Toolbar: Room 1 Room 2 [Room 3] Room 4\nTextField[0]: hello");
 	}
 
-	// Job 28: registered, channels subscribed and listed after the scene loads again, pushes sent, a channel
-	// removed; another player's channels are its own, and a push to a channel counts every player's devices
+	// Job 28: registered, channels subscribed and listed after the scene loads again, pushes sent (none while the
+	// target is the placeholder or a name), a channel removed; another player's channels are its own, and a push
+	// to a channel counts every player's devices
 	[Fact]
 	public void PushSampleSubscribesSendsUnsubscribes()
 	{
 		Arena("1", "Ann", "31:Koko");
-		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), "gui-text 0 sport", Press("Subscribe"), "scene PushSample",
-				"frames 2", Press("Get Subscribed Channels"), "gui-text 1 Hi", "gui-text 2 31", Press("Send to Auid"),
-				"gui-text 3 news", Press("Send to Channel"), "gui-text 0 news", Press("Unsubscribe"), Press("Get Subscribed Channels")),
-			"Label: My Auid: 1\nLabel: Push token: push-00000001\nLabel: Subscribed channels: \nnews\nsport\n\n",
-			"sent to player Koko (auid 31): Hi", "sent to channel 'news' (1 subscribed devices): Hi",
+		string log = Play("PushSample", "gui-text 0 news", Press("Subscribe"), "gui-text 0 sport", Press("Subscribe"), "scene PushSample",
+				"frames 2", Press("Get Subscribed Channels"), "gui-text 1 Hi", Press("Send to Auid"), "gui-text 2 Koko",
+				Press("Send to Auid"), "gui-text 2 31", Press("Send to Auid"), "gui-text 3 news", Press("Send to Channel"),
+				"gui-text 0 news", Press("Unsubscribe"), Press("Get Subscribed Channels"));
+		Has(log, "Label: My Auid: 1\nLabel: Push token: push-00000001\nLabel: Subscribed channels: \nnews\nsport\n\n",
+			"TextField[2]: <Push Target Auid>\nButton: Send to Auid", "TextField[2]: Koko\nButton: Send to Auid",
+			"Arena push #1 sent to player Koko (auid 31): Hi", "Arena push #2 sent to channel 'news' (1 subscribed devices): Hi",
 			"Label: Subscribed channels: \nsport\n\n");
+		Assert.DoesNotContain("ERROR: ", log);
 		Arena("31", "Koko", "");
 		Has(Play("PushSample", "gui-text 0 news", Press("Subscribe"), Press("Get Subscribed Channels"), "gui-text 1 Yo",
 				"gui-text 3 sport", Press("Send to Channel")),
