@@ -46,7 +46,11 @@ public class SplashIntro : MonoBehaviour {
 			videoSplash.Load("file://" + write_path);
 		}
 		else
+		{
 			Debug.Log(www.error);
+			// With no video loaded the end event never comes, so the intro ends here as at its end.
+			OnFinished();
+		}
 		// Releases the download buffer after the bytes are on disk.
 		www.Dispose();
 		www = null;
@@ -115,9 +119,10 @@ public class SplashIntro : MonoBehaviour {
 	
 	void Update () {
 		if(skippableIntro && introInPlay){
-			// Any touch or Fire1 loads the menu; this can fire on consecutive frames and start
-			// more than one load.
+			// Any touch or Fire1 loads the menu; introInPlay is cleared so a held input starts
+			// only one load.
 			if (Input.touchCount > 0 || Input.GetButton("Fire1")) {	     	
+				introInPlay = false;
 				GameLogicStatic.menuLogic = GameLogicStatic.menuLogicType.home;
 				StartCoroutine(GameLogicStatic.LoadLevelWithBridge("MenuMappa",0f));
 			}

@@ -62,9 +62,10 @@ public class SplashIntro_iOS : MonoBehaviour {
 	
 	void Update () {
 		if(skippableIntro && introInPlay){
-			// Input repeats every frame while held, so the menu load may be requested more than
-			// once.
+			// Input repeats every frame while held, so introInPlay is cleared to request the menu
+			// load only once.
 			if (Input.touchCount > 0 || Input.GetButton("Fire1")) {	     	
+				introInPlay = false;
 				GameLogicStatic.menuLogic = GameLogicStatic.menuLogicType.home;
 				StartCoroutine(GameLogicStatic.LoadLevelWithBridge("MenuMappa",0f));
 			}

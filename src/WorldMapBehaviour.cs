@@ -219,6 +219,7 @@ public class WorldMapBehaviour : MonoBehaviour {
                 StartCoroutine(zoomSuContinente("Europa", velMove));
                 mostraNomiIn(europaCities);
                 backBtn.transform.position = backBtnAreaPos["Europa"];
+                menuBtn.SetActive(false);
                 currentZone = zoneEnum.europa;                
                 StopCoroutine("animazioneMappa");
             } else if (asiaShadow.activeSelf == false &&
@@ -226,12 +227,14 @@ public class WorldMapBehaviour : MonoBehaviour {
                 StartCoroutine(zoomSuContinente("Asia", velMove));
                 mostraNomiIn(asiaCities);
                 backBtn.transform.position = backBtnAreaPos["Asia"];
+                menuBtn.SetActive(false);
                 currentZone = zoneEnum.asia;
                 StopCoroutine("animazioneMappa");
             } else if (oceaniaColl.OverlapPoint(touchPos)) {
                 StartCoroutine(zoomSuContinente("Oceania", velMove));
                 mostraNomiIn(oceaniaCities);
                 backBtn.transform.position = backBtnAreaPos["Oceania"];
+                menuBtn.SetActive(false);
                 currentZone = zoneEnum.oceania;
                 StopCoroutine("animazioneMappa");
             } else if (africaShadow.activeSelf == false &&
@@ -239,6 +242,7 @@ public class WorldMapBehaviour : MonoBehaviour {
                 StartCoroutine(zoomSuContinente("Africa", velMove));
                 mostraNomiIn(africaCities);
                 backBtn.transform.position = backBtnAreaPos["Africa"];
+                menuBtn.SetActive(false);
                 currentZone = zoneEnum.africa;
                 StopCoroutine("animazioneMappa");
             } else if(menuBtnColl.OverlapPoint(touchPos)) {

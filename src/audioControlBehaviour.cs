@@ -28,10 +28,10 @@ public class audioControlBehaviour : MonoBehaviour
         {
             currentBaseState = Koala.GetCurrentAnimatorStateInfo(0);
 
-            if (currentBaseState.nameHash == angrySelectState)
+            // Play restarts the clip from the start and this runs every frame the state holds, so
+            // it is called only when the clip is not already playing.
+            if (currentBaseState.nameHash == angrySelectState && !gameObject.GetComponent<AudioSource>().isPlaying)
             {
-                // Play restarts the clip from the start, and this runs every frame the state
-                // holds, so the sound keeps restarting while in Idle4.
                 gameObject.GetComponent<AudioSource>().Play();
             }
 

@@ -17,11 +17,11 @@ public class loadingScreen : MonoBehaviour
 			shot.SetActive (false);
 			if (GameLogicStatic.menuLogic == MenuLogic.Mappa) 
 			{
-				loadingMappa.SetActive (false);
+				loadingHome.SetActive (false);
 			}
 			else 
 			{
-				loadingHome.SetActive (false);
+				loadingMappa.SetActive (false);
 			}
 		}
 		else

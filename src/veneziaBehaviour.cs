@@ -80,10 +80,10 @@ public class veneziaBehaviour : MonoBehaviour
         if (currentBaseState.nameHash == EuropaSelectState)
         {
 
-            // Default far from the map so no collider is hit when there is no touch or click this
-            // frame.
+            // Default far from the map so no collider is hit when no touch began and no click came
+            // this frame.
             Vector3 ppos = 100f * Vector3.one;
-            if (Input.touchCount == 1)
+            if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 
                 ppos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);

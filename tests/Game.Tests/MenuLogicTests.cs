@@ -48,5 +48,12 @@ public class MenuLogicTests : GameTest
 		Assert.Equal("Oceania_1", GameLogicStatic.nextSceneToLoadAfterLoadingScreen);
 		Assert.Equal(0, GameLogicStatic.currentZone);
 		Assert.Equal(1, GameLogicStatic.currentLevel);
+		// Venezia's marker (zone 4, level 3) at (6.75, 4.5): a finger put down before Europe is in view and kept there is no tap, a new one is
+		GameLogicStatic.playerData.lastUnlockedZone = 4;
+		GameLogicStatic.playerData.lastUnlockedLevel = 3;
+		log = Runner.Run("MenuMappa", "frames 2\nanim-state /Camera 0 \"Base Layer.Oceania\"\ntouch 0 Began 910 540\nframes 3\nanim-state /Camera 0 \"Base Layer.Europa\"\nframes 3\n"
+			+ "dump /BaseMap/pg/koala_animations_DEF Animator.GetBool(Jump)\ntouch 0 Ended 910 540\ntouch 0 Began 910 540\nframes 1\ndump /BaseMap/pg/koala_animations_DEF Animator.GetBool(Jump)\nseconds 2");
+		Assert.Matches(@"GetBool\(Jump\) = False[\s\S]*GetBool\(Jump\) = True", log);
+		Assert.Equal("Europa_3", GameLogicStatic.nextSceneToLoadAfterLoadingScreen);
 	}
 }

@@ -34,6 +34,13 @@ public class StartTests
 		Assert.Contains("loadedLevelName = \"LoadingScreen\"", log);
 		Assert.Contains("scene MenuMappa", log);
 		Assert.Equal(GameLogicStatic.menuLogicType.home, GameLogicStatic.menuLogic);
+		// a first start with no OBB yet: the intro ends at once and goes to the menu
+		EngineHost.PersistentDataPath = Path.Combine(dir, "first");
+		Directory.CreateDirectory(EngineHost.PersistentDataPath);
+		Environment.SetEnvironmentVariable("KOALA_OBB_PATH", Path.Combine(dir, "none"));
+		log = Runner.Run("SplashAndroid", "seconds 1\ndump - Application.loadedLevelName\nseconds 2.1");
+		Assert.Contains("loadedLevelName = \"LoadingScreen\"", log);
+		Assert.Contains("scene MenuMappa", log);
 	}
 
 	[Fact]
@@ -50,9 +57,12 @@ public class StartTests
 		string menu = Runner.Run("LoadingScreen", "set - GameLogicStatic.nextSceneToLoadAfterLoadingScreen MenuMappa\nframes 1\ndump /LoadingFX\ndump /LevelScreenshot\ndump /LoadingHome\ndump /LoadingMappa\nseconds 2");
 		Assert.Contains("/LoadingFX: active=False", menu);
 		Assert.Contains("/LevelScreenshot: active=False", menu);
-		Assert.Contains("/LoadingHome: active=True", menu);
-		Assert.Contains("/LoadingMappa: active=False", menu);
+		Assert.Contains("/LoadingHome: active=False", menu);
+		Assert.Contains("/LoadingMappa: active=True", menu);
 		Assert.Contains("scene MenuMappa", menu);
+		string home = Runner.Run("LoadingScreen", "set - GameLogicStatic.menuLogic home\nset - GameLogicStatic.nextSceneToLoadAfterLoadingScreen MenuMappa\nframes 1\ndump /LoadingHome\ndump /LoadingMappa");
+		Assert.Contains("/LoadingHome: active=True", home);
+		Assert.Contains("/LoadingMappa: active=False", home);
 		string level = Runner.Run("LoadingScreen", "set - GameLogicStatic.nextSceneToLoadAfterLoadingScreen Africa_1\nframes 1\ndump /LevelScreenshot/Africa(Clone)\ndump /LoadingHome\nseconds 1.9\ndump - Application.loadedLevelName\nframes 5");
 		Assert.Contains("/LevelScreenshot/Africa(Clone): active=True pos=(0, 0, 0) SpriteRenderer(enabled=True sprite=loadingAfrica", level);
 		Assert.Contains("/LoadingHome: active=False", level);
