@@ -242,12 +242,12 @@ public class Block : MonoBehaviour
                     new Vector3(transform.position.x-1,
                         transform.position.y+2,
                         transform.position.z-7), 
-                        new Quaternion(90,0,0,0));
+                        Quaternion.Euler(90,0,0));
                 Instantiate(ObjectPool.shared.resourcesPool[effectName].gameObject,
                     new Vector3(transform.position.x-1,
                         transform.position.y+2,
                         transform.position.z-8), 
-                        new Quaternion(90,0,0,0));                        
+                        Quaternion.Euler(90,0,0));                        
                 
                 gameLogic.increaseDamage(building.nArea);
             }
@@ -406,7 +406,7 @@ public class Block : MonoBehaviour
 
         // The prefab is instantiated only to read its mesh, then destroyed.
         GameObject toSubstituteObject = UnityEngine.Object.Instantiate<GameObject>(toSubstituteRes);
-        GetComponent<MeshFilter>().mesh = toSubstituteObject.GetComponent<MeshFilter>().mesh;
+        GetComponent<MeshFilter>().mesh = toSubstituteObject.GetComponent<MeshFilter>().sharedMesh;
         UnityEngine.Object.Destroy ((UnityEngine.Object)toSubstituteObject);
     }
 

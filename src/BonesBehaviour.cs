@@ -42,6 +42,8 @@ public class BonesBehaviour : MonoBehaviour
 			luce.SetActive (false);
 			foreach (GameObject target in materialToApply ) {
 				target.GetComponent<Renderer> ().material = Normal;
+				target.GetComponent<Renderer> ().sortingLayerName = "Default";
+				target.GetComponent<Renderer> ().sortingOrder = 0;
 			
 				
 

@@ -171,7 +171,7 @@ public class BonusBehaviour : MonoBehaviour {
 		GameLogicStatic.points += points;
         GameLogicStatic.currentGameLogic.UpdatePlayerPointsUI();
 		
-		Block window = transform.parent.GetComponent<Block>();
+		Block window = transform.parent != null ? transform.parent.GetComponent<Block>() : null;
 		if(window){
 			window.ApriFinestra(false);
             window.itemOnWindow = null;

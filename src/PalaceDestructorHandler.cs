@@ -46,7 +46,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
 
             if (hitObject == "Punch")
             {
-                Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), new Quaternion(90, 0, 0, 0));
+                Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), Quaternion.Euler(90, 0, 0));
             }
 
         }
@@ -55,7 +55,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
         // so one hit cannot do both stages.
         if (hitObject == "Punch" && WreckEnable && clone2 == null)
         {
-            Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), new Quaternion(90, 0, 0, 0));
+            Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), Quaternion.Euler(90, 0, 0));
             clone2 = (GameObject)Instantiate(Wreck_2, gameObject.transform.position, Quaternion.identity);
             clone2.transform.parent = CloneChild;
             State1.enabled = false;
@@ -65,7 +65,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
         // Stage one sets WreckEnable, so the next punch goes to the stage above.
         if (hitObject == "Punch" && !WreckEnable && clone1 == null)
         {
-            Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), new Quaternion(90, 0, 0, 0));
+            Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), Quaternion.Euler(90, 0, 0));
             clone1 = (GameObject)Instantiate(Wreck_1, gameObject.transform.position, Quaternion.identity);
             clone1.transform.parent = CloneChild;
             State.enabled = false;

@@ -35,12 +35,12 @@ public class PalaceFallingBehaviour : MonoBehaviour
         {
             Counter = Counter + 1;
         }
-        // Once the count reaches 10, every further trigger contact, punch or not, replays the fall
-        // and spawns effects again.
-        if (Counter >= 10)
+        // The fall plays once, at the tenth punch; later contacts find isFalling set.
+        if (Counter >= 10 && !isFalling)
         {
-            Instantiate(FX, new Vector3(Position.x, Position.y + 6f, Position.z - 12F), new Quaternion(90, 0, 0, 0));
-            Instantiate(FX, new Vector3(Position.x, Position.y + 6f, Position.z - 12f), new Quaternion(90, 0, 0, 0));
+            isFalling = true;
+            Instantiate(FX, new Vector3(Position.x, Position.y + 6f, Position.z - 12F), Quaternion.Euler(90, 0, 0));
+            Instantiate(FX, new Vector3(Position.x, Position.y + 6f, Position.z - 12f), Quaternion.Euler(90, 0, 0));
             gameObject.GetComponent<Animation>().Play(GetComponent<Animation>().clip.name);
 
         }
@@ -52,7 +52,7 @@ public class PalaceFallingBehaviour : MonoBehaviour
     /// </summary>
     void OnFallingPalace()
     {
-        Instantiate(PostFalling, new Vector3(Position.x, 6f, Position.z - 1f), new Quaternion(90, 0, 0, 0));
+        Instantiate(PostFalling, new Vector3(Position.x, 6f, Position.z - 1f), Quaternion.Euler(90, 0, 0));
         isFalling = true;
         Destroy(gameObject, 5f);
     }

@@ -153,7 +153,7 @@ public class PlayerControl : MonoBehaviour
 
   /// <summary>
   /// Total shield time is sec: steady for sec - 3 seconds, then blinking for the last 3. Nothing is
-  /// shown if the pool returns no object.
+  /// shown if the pool returns no object, but the shield still lasts sec.
   /// </summary>
   private IEnumerator mostraScudoSuPlayerPerTotSecondi (float sec)
   {
@@ -171,8 +171,10 @@ public class PlayerControl : MonoBehaviour
         scudoSound.Stop ();
       }
       scudoObj.SetActive (false);
-      scudoAttivo = false;
+    } else {
+      yield return new WaitForSeconds (sec);
     }
+    scudoAttivo = false;
   }
 
   public void increasePlayerEnergy (float amount)
@@ -1366,7 +1368,7 @@ public class PlayerControl : MonoBehaviour
       posDopoRuotato = rotateOnAxis (axis.y, mainPlayerContainer.position - radiusCenter, Mathf.PI / 2) + radiusCenter;
     } else {
       radiusCenter = mainPlayerContainer.position + new Vector3 (4f, 0, 0);
-      StartCoroutine (rotatePos (axis.y, -Mathf.PI / 2, radiusCenter, 0.3f / currentFattoreAumentoVelocità, 0.3f / currentFattoreAumentoVelocità));
+      yield return StartCoroutine (rotatePos (axis.y, -Mathf.PI / 2, radiusCenter, 0.3f / currentFattoreAumentoVelocità, 0.3f / currentFattoreAumentoVelocità));
       posDopoRuotato = rotateOnAxis (axis.y, mainPlayerContainer.position - radiusCenter, -Mathf.PI / 2) + radiusCenter;
     }
     inRotazione = false;

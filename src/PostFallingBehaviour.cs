@@ -11,8 +11,8 @@ public class PostFallingBehaviour : MonoBehaviour
 
     void OnEnable()
     {
-        Instantiate(FX, new Vector3(gameObject.transform.position.x , gameObject.transform.position.y+11f, gameObject.transform.position.z- 6.8f), new Quaternion(90, 0, 0, 0));
-        Instantiate(crepa, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y +0.2f, gameObject.transform.position.z), new Quaternion(90, 0, 0, 0));
+        Instantiate(FX, new Vector3(gameObject.transform.position.x , gameObject.transform.position.y+11f, gameObject.transform.position.z- 6.8f), Quaternion.Euler(90, 0, 0));
+        Instantiate(crepa, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y +0.2f, gameObject.transform.position.z), Quaternion.Euler(90, 0, 0));
 
     }
 

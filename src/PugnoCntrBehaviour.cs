@@ -12,7 +12,7 @@ public class PugnoCntrBehaviour : MonoBehaviour
     {
 
         Instantiate(Explosion, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z-2), new Quaternion(0,0,0,0));
-        Instantiate(Rocks, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z-2), new Quaternion(-90, 0, 0, 0));
+        Instantiate(Rocks, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z-2), Quaternion.Euler(-90, 0, 0));
     }
 
     void FixedUpdate()

@@ -24,7 +24,7 @@ public class PugnoLatBehaviour : MonoBehaviour
         if (PunchCollider != null)
         {
             Instantiate(Explosion, new Vector3(PunchCollider.transform.position.x + offsetx, PunchCollider.transform.position.y + offsety, PunchCollider.transform.position.z + offsetz), new Quaternion(0, 0, 0, 0));
-            Instantiate(Rocks, new Vector3(PunchCollider.transform.position.x + offsetx, PunchCollider.transform.position.y + offsety, PunchCollider.transform.position.z + offsetz), new Quaternion(-90, 0, 0, 0));
+            Instantiate(Rocks, new Vector3(PunchCollider.transform.position.x + offsetx, PunchCollider.transform.position.y + offsety, PunchCollider.transform.position.z + offsetz), Quaternion.Euler(-90, 0, 0));
         }
     }
 }

@@ -27,7 +27,7 @@ public class VeicolsDestructorBehaviour : MonoBehaviour
         if (hitObject == "Punch" && i == 0)
         {
             Debug.Log("SHIT");
-            Instantiate(Fx, new Vector3(carPosition.x, carPosition.y + 3, carPosition.z - 2.5f), new Quaternion(90, 0, 0, 0));
+            Instantiate(Fx, new Vector3(carPosition.x, carPosition.y + 3, carPosition.z - 2.5f), Quaternion.Euler(90, 0, 0));
             // The wreck keeps the car's position and facing.
             GameObject wreckInstance = (GameObject)Instantiate(Wreck, carPosition, Quaternion.LookRotation(gameObject.transform.forward));
             Destroy(gameObject);
