@@ -29,6 +29,7 @@ public class BotControlScript : MonoBehaviour
 	private float lifeTimefa = 0.5f;
 	private float lifeTimef = 1.0f;
 	private float lifeTime = 1.1f;
+	private bool jumpPressed;						// Jump pressed since the last physics step
 
 	// At initialisation
     void Start () 
@@ -46,6 +47,13 @@ public class BotControlScript : MonoBehaviour
 	}
 	
 	
+	// a press is seen once per frame here, then used by the next physics step
+	void Update ()
+	{
+		if (Input.GetButtonDown ("Jump"))
+			jumpPressed = true;
+	}
+
 	// this is where all the magic happens
 	// 1) read the input
 	// 2) determine which state the character is in by interogating the animator
@@ -74,7 +82,7 @@ public class BotControlScript : MonoBehaviour
 			layer2CurrentState = anim.GetCurrentAnimatorStateInfo(1);	// set the current animation for the upper body, the second animation layer
 				
 		
-		if(Input.GetButtonDown ("Jump") && this.isGrounded){
+		if(jumpPressed && this.isGrounded){
 			
 			// upwards jump policy
 			if (currentBaseState.nameHash == locoState && !anim.IsInTransition(0)) 
@@ -82,7 +90,7 @@ public class BotControlScript : MonoBehaviour
 				}
 			// This is checked independently of the Walk test, so from Walk both Jump and JumpDown
 			// get set in the same step.
-			if(Input.GetButtonDown ("Jump") && currentBaseState.nameHash!= jumpState && currentBaseState.nameHash!= doubleJumpState && !anim.IsInTransition(0))
+			if(jumpPressed && currentBaseState.nameHash!= jumpState && currentBaseState.nameHash!= doubleJumpState && !anim.IsInTransition(0))
 			{	
 				anim.SetBool ("JumpDown", true);	
 				{
@@ -111,6 +119,7 @@ public class BotControlScript : MonoBehaviour
 				col.GetComponent<CapsuleCollider>().enabled=true;
 			}
 		}
+		jumpPressed = false;
 		
 		// This runs every step regardless of input. It clears JumpDown as soon as jumpDownHigh is
 		// fully entered, so the bool acts like a one-shot trigger.

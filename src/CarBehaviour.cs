@@ -534,12 +534,14 @@ public class CarBehaviour : MonoBehaviour
         else if (x && !y && z)
         {
             float gradiDaRuotare;
+            float scarto = rivoltoSx ? angoli.y : angoli.y - 180;
 
-            // Picks the shorter way back to 0: e.g. y=350 gives +10 rather than -350.
-            if (Mathf.Abs(360 - angoli.y) < Mathf.Abs(angoli.y))
-                gradiDaRuotare = 360 - angoli.y;
+            // Picks the shorter way back to the facing (0 left, 180 right): e.g. y=350 facing left
+            // gives +10 rather than -350.
+            if (Mathf.Abs(360 - scarto) < Mathf.Abs(scarto))
+                gradiDaRuotare = 360 - scarto;
             else
-                gradiDaRuotare = -angoli.y;
+                gradiDaRuotare = -scarto;
 
             StartCoroutine(correggiRotazioneSuY(gradiDaRuotare));
             return false;
@@ -559,7 +561,9 @@ public class CarBehaviour : MonoBehaviour
     {
         if (!inFaseDiManovra)
         {
+            inFaseDiManovra = true;
             yield return StartCoroutine(GameLogicStatic.turnOnSpot(gameObject, angolo, 0.25f));
+            inFaseDiManovra = false;
         }
     }
 
@@ -571,10 +575,9 @@ public class CarBehaviour : MonoBehaviour
 
             // Alternates up and down by vertStep, so the net height stays the same; the bounce is
             // frozen while in a jam.
-            ammortizzamento = !ammortizzamento;
-
             if (!ingorgo)
             {
+                ammortizzamento = !ammortizzamento;
                 float tempY = tempVec.y;
                 float tempAmortizzamento = ammortizzamento ? vertStep : -vertStep;
                 tempVec.y = tempY - tempAmortizzamento;
@@ -602,7 +605,7 @@ public class CarBehaviour : MonoBehaviour
         {
             // Loops until the object is deactivated, which stops its coroutines; one effect every
             // sec seconds.
-            GameObject newObj = Instantiate(FXres, transform.position + offsetVec, new Quaternion(90, 0, 0, 0)) as GameObject;
+            GameObject newObj = Instantiate(FXres, transform.position + offsetVec, Quaternion.Euler(90, 0, 0)) as GameObject;
             yield return new WaitForSeconds(sec);
         }
     }
@@ -650,7 +653,7 @@ public class CarBehaviour : MonoBehaviour
                 GameLogicStatic.points += 10;
                 GameLogicStatic.currentGameLogic.UpdatePlayerPointsUI();
             }
-            else
+            else if (suonoVeicolo != null)
                 suonoVeicolo.Stop();
 
             if (destroyedVehicleTransform != null && destroyedVehicleTransform.Length > 0)

@@ -14,6 +14,7 @@ public class ObjectsAddForce : MonoBehaviour
     BoxCollider oldColl;
     int i;
     Vector3 expPos;
+    bool controlloAvviato;
 
     // Use this for initialization
     void Start()
@@ -34,18 +35,23 @@ public class ObjectsAddForce : MonoBehaviour
             {
                 // Time.time grows without end, so after the first tenth of a second the lerp is
                 // clamped and the y force is a fixed value.
-                GetComponent<Rigidbody>().AddForce(0, (Mathf.LerpAngle(1000, -50000, Time.time * 10)), 2000);
+                GetComponent<Rigidbody>().AddForce(0, (Mathf.Lerp(1000, -50000, Time.time * 10)), 2000);
             }
             else
             {
-                GetComponent<Rigidbody>().AddForce(0, (Mathf.LerpAngle(-1000, 50000, Time.time * 10)), Random.Range(1000, -1000));
+                GetComponent<Rigidbody>().AddForce(0, (Mathf.Lerp(-1000, 50000, Time.time * 10)), Random.Range(1000, -1000));
             }
             
             Instantiate(Explosion, expPos, Quaternion.identity);
             // Each punch contact scores, so one object can score again on later hits.
             GameLogicStatic.points += 10;
             GameLogicStatic.currentGameLogic.UpdatePlayerPointsUI();
-            StartCoroutine(destroyRitardata());
+            // One bounds check per prop: later hits find it already running.
+            if (!controlloAvviato)
+            {
+                controlloAvviato = true;
+                StartCoroutine(destroyRitardata());
+            }
         }
     }
 

@@ -178,8 +178,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
         {
             case orientMuso.inAvanti: 
                 // Euler angles read back in the 0 to 360 range, so indietro's test z < -7 is never
-                // true and its loop never runs. Only inAvanti and the first paralleloTerreno loop
-                // ever rotate.
+                // true and its loop never runs; paralleloTerreno reads the tilt as -180 to 180.
                 while (body.transform.eulerAngles.z < 7f)
                 {
                     body.transform.Rotate(0f, 0f, 5f * Time.deltaTime);
@@ -194,12 +193,12 @@ public class OggettoVolanteBehaviour : MonoBehaviour
                 }
                 break;
             case orientMuso.paralleloTerreno: 
-                while (body.transform.eulerAngles.z > 0.5f)
+                while (Mathf.DeltaAngle(0f, body.transform.eulerAngles.z) > 0.5f)
                 {
                     body.transform.Rotate(0f, 0f, -5f * Time.deltaTime);
                     yield return new WaitForEndOfFrame();
                 }
-                while (body.transform.eulerAngles.z < -0.5f)
+                while (Mathf.DeltaAngle(0f, body.transform.eulerAngles.z) < -0.5f)
                 {
                     body.transform.Rotate(0f, 0f, 5f * Time.deltaTime);
                     yield return new WaitForEndOfFrame();
@@ -271,7 +270,8 @@ public class OggettoVolanteBehaviour : MonoBehaviour
                 if (Mathf.Abs(targetDzPosition) > 0.5f)
                 {
                     float sgn = Mathf.Sign(targetDzPosition);
-                    transform.Translate(0f, 0f, sgn * vel * Time.fixedDeltaTime);
+                    transform.Translate(Vector3.forward * sgn * vel * Time.fixedDeltaTime, Space.World);
+                    pos = transform.position;
                 }
                 
                 // se è troppo vicino torna indietro altrimenti avvicinati
@@ -280,10 +280,10 @@ public class OggettoVolanteBehaviour : MonoBehaviour
                     float segnoX = mainPlayerContainer.transform.position.x - transform.position.x < 0 ? -1 : 1;
                     pos.x += vel * Time.fixedDeltaTime * segnoX;
                     transform.position = pos;
-                    // A new coroutine is started on every physics step in this branch, so several
-                    // can rotate the nose at the same time and clear movimentoMusoInCorso in any
-                    // order.
-                    StartCoroutine(muoviMuso(orientMuso.inAvanti));
+                    if (!movimentoMusoInCorso)
+                    {
+                        StartCoroutine(muoviMuso(orientMuso.inAvanti));
+                    }
 
                     if (segnoX > 0f)
                     {
@@ -313,7 +313,10 @@ public class OggettoVolanteBehaviour : MonoBehaviour
                         pos.y += vel/2.0f * Time.fixedDeltaTime * segnoY;
                         transform.position = pos;
                     }
-                    StartCoroutine(muoviMuso(orientMuso.paralleloTerreno));
+                    if (!movimentoMusoInCorso)
+                    {
+                        StartCoroutine(muoviMuso(orientMuso.paralleloTerreno));
+                    }
                 }
             }
             else
@@ -334,7 +337,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
                     }
                     transform.position += new Vector3(segno * 2.0f * Time.fixedDeltaTime, 0, 6f * Time.fixedDeltaTime);
                 }
-                else
+                else if (!movimentoMusoInCorso)
                 {
                     StartCoroutine(muoviMuso(orientMuso.inAvanti));
                 }
@@ -588,7 +591,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
             StartCoroutine(rotazione360perSec(sec + 1));
             yield return new WaitForSeconds(sec);
 
-            explosion = Instantiate(explosionFX, new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), new Quaternion(90, 0, 0, 0)) as GameObject;
+            explosion = Instantiate(explosionFX, new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
             explosion.transform.eulerAngles = Vector3.zero;
             explosion.GetComponent<Renderer>().sortingLayerName = "Foreground";
         }
@@ -599,7 +602,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
             // scoppio tra 2 pertica
             while (base.transform.position.y > 9.0f)
             {
-                explosion = Instantiate(explosionFX, new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), new Quaternion(90, 0, 0, 0)) as GameObject;
+                explosion = Instantiate(explosionFX, new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
                 explosion.transform.eulerAngles = Vector3.zero;
                 explosion.GetComponent<Renderer>().sortingLayerName = "Foreground";
                 yield return new WaitForSeconds(0.2f);
@@ -607,7 +610,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
         }
         
         // scoppio finale sempre sullo stesso asse
-        explosion = Instantiate(Resources.Load<GameObject>("Effect/Used/CarExplosion"), new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), new Quaternion(90, 0, 0, 0)) as GameObject;
+        explosion = Instantiate(Resources.Load<GameObject>("Effect/Used/CarExplosion"), new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
         explosion.transform.eulerAngles = Vector3.zero;
         explosion.GetComponent<Renderer>().sortingLayerName = "Foreground";
 

@@ -85,9 +85,9 @@ public class ShotBehaviour : MonoBehaviour {
 	}
 	
 	void FixedUpdate(){
-		// Once past its lifetime this starts a new shrink coroutine every physics step until the
-		// object is disabled.
+		// Once past its lifetime the shrink starts once: endTime is pushed out until the next enable.
 		if(Time.time > endTime){
+			endTime = Mathf.Infinity;
 			StartCoroutine(animDestroyShot());
 		}
 		if(!isParabolic && !sleepingShot){

@@ -29,11 +29,13 @@ public class LevelRulesTests : GameTest
 	public void PickupEffectsAndTntBlast()
 	{
 		string o = Run(noSpawn + start + "call /mainPlayerContainer PlayerControl.decreasePlayerEnergy 5\n" + Take("Frutta") + E + sub1
-			+ "call " + W + " Block.createPowerup TNT\nseconds 3.05\ncollide" + K + " " + W + "/TNT Stay\n" + E);
+			+ "call " + W + " Block.createPowerup TNT\nseconds 3.05\ncollide" + K + " " + W + "/TNT Stay\n" + E
+			+ "collide /BACKGROUND/cestino /mainPlayerContainer/colliders/pugno\ndump /BACKGROUND/cestino Rigidbody.velocity\n");
 		Assert.Contains("Tutorial: frutta", o);
 		Assert.Contains("laFruttaFaBene - contatore = 1 / 10", o);
 		Assert.Contains("playerCurrentEnergy = 7", o);
 		Assert.Contains("playerCurrentEnergy = 2", o);
+		Assert.Matches(@"velocity = \(0, 1428\.57\d*, ", o); // il pugno lancia il cestino in alto (50000 su y)
 	}
 
 	[Fact]
@@ -53,6 +55,23 @@ public class LevelRulesTests : GameTest
 		Assert.Matches(@"Car: active=True pos=\(29\.72, 6\.\d, -2\) MeshRenderer", o);
 		Assert.Matches(@"pos=\([\d.]+, [\d.]+, -6\)\s+CarBehaviour.ingorgo = True", o); // nella corsia accanto
 		Assert.Matches(@"pos=\(\d\.\d+, [\d.]+, -2\)\s+CarBehaviour.ingorgo = False", o); // di nuovo nella sua, ben oltre x 25
+		// un'auto che insegue a sinistra del koala si gira a destra: col muso fuori di 30 gradi torna a 180, non a 0;
+		// poi solo elicotteri (il primo veicolo del sublevel lo diventa fino a fine prova): rivolto a destra si avvicina
+		// in z al koala (z -2), non se ne allontana
+		string eli = "/ObjectPool/Elicottero", primo = "set - GameLogicStatic.sublevelParams.vehicles.Get(0).path Vehicles/";
+		o = Run(noSpawn + start + "seconds 3.5\nset " + car + " CarBehaviour.seguePlayer true\nset " + car + " Transform.position \"-10 6.2 -2\"\nseconds 2\n"
+			+ "set " + car + " Transform.eulerAngles \"0 150 0\"\nseconds 1\ndump " + car + " Transform.eulerAngles CarBehaviour.rivoltoSx\n" + sub1 + primo + "Elicottero\nseconds 5\n"
+			+ "set " + eli + " Transform.position \"-10 17.7 1\"\nset " + eli + " Transform.eulerAngles \"0 180 0\"\nset " + eli + " OggettoVolanteBehaviour.rivoltoSx false\n"
+			+ "seconds 1\ndump " + eli + " Transform.eulerAngles\n" + primo + "Car\n");
+		Assert.Contains("eulerAngles = (0, 180, 0)\n  CarBehaviour.rivoltoSx = False", o.Replace("\r", ""));
+		Assert.Matches(@"Elicottero: active=True pos=\(-10, 17\.7, 0\)\s+Transform.eulerAngles = \(0, 180, 0\)", o);
+		// un'auto senza suono regge il pugno finale (relitto 2 mostrato); incastrata dietro una che resta, dopo 4 s
+		// d'attesa raddrizza il muso una volta sola e non gira su se stessa
+		o = Run(noSpawn + start + "seconds 3.5\nset " + car + " CarBehaviour.suonoVeicolo null\n" + Times("collide " + car + pugno, 2) + "dump " + car + "/Car_2\nseconds 4\n"
+			+ "set " + car + " Transform.name Davanti\nset /gameLogic GameLogic.secTraVeicoli 1000\nseconds 4\ncollide " + car + " " + davanti + "\n"
+			+ "seconds 6\ndump " + car + " Transform.eulerAngles\nseconds 1\ndump " + car + " Transform.eulerAngles\n");
+		Assert.Matches(@"Car_2: active=True pos=\([^)]+\) MeshRenderer\(enabled=True\)", o);
+		Assert.Equal(2, Count(o, "eulerAngles = (0, 0, 0)"));
 	}
 
 	[Fact]

@@ -95,9 +95,12 @@ public class StartTests
 	public void BotWalksTurnsAndJumpsFromInput()
 	{
 		string log = Runner.Run("Components", "axis Horizontal 1\naxis Vertical -0.5\nframes 2\ndump /Bot Animator.GetFloat(Speed) Animator.GetFloat(Direction)\n"
-			+ "anim-state /Bot 0 \"Base Layer.Walk\"\npress Jump\nframes 1\ndump /Bot Animator.GetBool(Jump)\ndump /Bot/feet HingeJoint");
+			+ "anim-state /Bot 0 \"Base Layer.Walk\"\npress Jump\nframes 2\ndump /Bot Animator.GetBool(Jump)\ndump /Bot/feet HingeJoint");
 		Assert.Contains("GetFloat(Speed) = 1\n  Animator.GetFloat(Direction) = -0.5", log.Replace("\r", ""));
 		Assert.Contains("GetBool(Jump) = True", log);
 		Assert.Contains("HingeJoint = {}", log);
+		// un passo di fisica ogni due frame: il salto premuto in un frame senza passo non si perde
+		log = Runner.Run("Components", "anim-state /Bot 0 \"Base Layer.Walk\"\nset - Time.fixedDeltaTime 0.04\npress Jump\nframes 1\nrelease Jump\nframes 2\ndump /Bot Animator.GetBool(Jump)");
+		Assert.Contains("GetBool(Jump) = True", log);
 	}
 }
