@@ -242,7 +242,7 @@ public class PowerupBehaviour : MonoBehaviour {
 
 		// Frees the holding window before reparenting to the pool; the order matters because the
 		// parent lookup needs the old parent.
-		Block window = transform.parent.GetComponent< Block >();
+		Block window = transform.parent != null ? transform.parent.GetComponent< Block >() : null;
 		if(window){
 			window.ApriFinestra(false);
 			window.itemOnWindow = null;	

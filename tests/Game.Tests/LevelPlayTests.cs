@@ -108,12 +108,14 @@ public class LevelPlayTests : GameTest
 			"Fin_A_1(Clone): active=True pos=(-20, 11.2, 5)\n  Block.itemOnWindow = null");
 		Assert.DoesNotContain("Elicottero", o);
 		Assert.Matches("itemOnWindow = (Caramella|Pacchetto|Frutta|Sveglia|Martello|Fungo) \\(GameObject\\)\r?\n  MeshFilter.sharedMesh.name = \"Fin_AO_0\"", o);
-		// una caramella senza genitore, presa dal koala: punti, poi torna nel pool; lo scudo senza copia libera nel pool dura comunque 10 s
+		// una caramella e un fungo senza genitore, presi dal koala: punti, poi tornano nel pool; lo scudo senza copia libera nel pool dura comunque 10 s
 		o = Run(inizio + Dump("/ObjectPool/Caramella", "Transform.gameObject.SetActive(True)") + "set /ObjectPool/Caramella Transform.parent null\n"
 			+ "set /Caramella Transform.position \"3 8 -2\"\ntrigger /Caramella " + anim + "\nseconds 3\n" + Dump(hud + "punti") + Dump("/Caramella")
+			+ Dump("/ObjectPool/Fungo", "Transform.gameObject.SetActive(True)") + "set /ObjectPool/Fungo Transform.parent null\n"
+			+ "set /Fungo Transform.position \"3 8 -2\"\ntrigger /Fungo " + anim + "\nseconds 5\n" + Dump("/Fungo")
 			+ Dump("/ObjectPool/Scudo_Caramella_Girandola", "Transform.gameObject.SetActive(True)") + "call " + koala + " PlayerControl.attivaScudo true\n"
 			+ "seconds 10.1\n" + Dump(koala, "PlayerControl.scudoAttivo"));
-		Has(o, "TextMesh(text=\"100\")", "no object /Caramella", "PlayerControl.scudoAttivo = False");
+		Has(o, "TextMesh(text=\"100\")", "no object /Caramella", "no object /Fungo", "PlayerControl.scudoAttivo = False");
 		Assert.DoesNotContain("ERROR", o);
 	}
 
