@@ -4,7 +4,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Jobs 24-29: the Arena samples' screens played from the player
+// The Arena samples' screens played from the player
 public class ArenaSampleTests
 {
 	public ArenaSampleTests()
@@ -34,7 +34,7 @@ public class ArenaSampleTests
 		Assert.DoesNotContain("player: ", log);
 	}
 
-	// Job 24: consoles, local player, one and several players, ad requests
+	// consoles, local player, one and several players, ad requests
 	[Fact]
 	public void CoreSampleButtons()
 	{
@@ -46,7 +46,7 @@ public class ArenaSampleTests
 			"ad clip requested (True)", "interstitial requested");
 	}
 
-	// Job 25: a score posted, then the boards and the board's scores listed after the scene loads again;
+	// a score posted, then the boards and the board's scores listed after the scene loads again;
 	// another player's later start places and sorts its scores against the first player's
 	[Fact]
 	public void LeaderboardsSamplePostsAndLists()
@@ -64,7 +64,7 @@ public class ArenaSampleTests
 			"Arena console - Leaderboards: 1\n  Leaderboard 5: 2 scores - my score 400, placement 1");
 	}
 
-	// Job 26: text that is not a number (or too large) reports nothing and the screen still draws; progress
+	// text that is not a number (or too large) reports nothing and the screen still draws; progress
 	// reported, then the list loaded with its points after the scene loads again; the console counts them for
 	// this player, not for another
 	[Fact]
@@ -84,7 +84,7 @@ public class ArenaSampleTests
 		Has(Play("CoreSample", Press("Console (Achievements)")), "Arena console - Achievements: 0");
 	}
 
-	// Job 27: connected at sign-in, a message sent in the joined room, rooms and player counts
+	// connected at sign-in, a message sent in the joined room, rooms and player counts
 	[Fact]
 	public void ChatSampleSendsInJoinedRoom()
 	{
@@ -95,7 +95,7 @@ public class ArenaSampleTests
 			"Toolbar: Room 1 Room 2 [Room 3] Room 4\nTextField[0]: hello");
 	}
 
-	// Job 28: registered, channels subscribed and listed after the scene loads again, pushes sent (none while the
+	// registered, channels subscribed and listed after the scene loads again, pushes sent (none while the
 	// target is the placeholder or a name), a channel removed; another player's channels are its own, and a push
 	// to a channel counts every player's devices
 	[Fact]
@@ -117,7 +117,7 @@ public class ArenaSampleTests
 			"Label: Subscribed channels: \nnews\n\n", "sent to channel 'sport' (1 subscribed devices): Yo");
 	}
 
-	// Job 29: the empty component starts and does nothing
+	// the empty component starts and does nothing
 	[Fact]
 	public void PlaySampleStarts()
 	{

@@ -5,7 +5,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 7, 9, 10 and the markers' unlock rule. MenuMappa's camera at rest: world (x, y) is at screen (640 + 40x, 360 + 40y)
+// The map's menus and the markers' unlock rule. MenuMappa's camera at rest: world (x, y) is at screen (640 + 40x, 360 + 40y)
 public class MapTests : GameTest
 {
 	// the text between each marker and the next end

@@ -5,7 +5,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4, 11, 22, 23 started from the player
+// The start scenes and small components, started from the player
 public class StartTests
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
