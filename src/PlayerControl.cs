@@ -1379,17 +1379,17 @@ public class PlayerControl : MonoBehaviour
     Vector3 raycastDir;
     Collider collider;
     float jumpShift;
-    float shiftHeightForMainPlayer;
+    float facingScaleZ;
     if (saltaVerso == direction.left) {
       colliderToCheckString = "colliderAggrDX";
       raycastDir = Vector3.left;
       jumpShift = 10.5f;
-      shiftHeightForMainPlayer = -1.0f;
+      facingScaleZ = -1.0f;
     } else {
       colliderToCheckString = "colliderAggrSX";
       raycastDir = Vector3.right;
       jumpShift = -10.5f;
-      shiftHeightForMainPlayer = 1.0f;
+      facingScaleZ = 1.0f;
     }
     // The ray starts 0.5 above the container and runs 10 units toward the neighbour. It only
     // counts if it hits the facing grab collider of the next building.
@@ -1410,17 +1410,17 @@ public class PlayerControl : MonoBehaviour
     Vector3 raycastDir;
     Collider collider;
     float jumpShift;
-    float shiftHeightForMainPlayer;
+    float facingScaleZ;
     if (saltaVerso == direction.left) {
       colliderToCheckString = "colliderAggrDX";
       raycastDir = Vector3.left;
       jumpShift = 10.5f;
-      shiftHeightForMainPlayer = -1.0f;
+      facingScaleZ = -1.0f;
     } else {
       colliderToCheckString = "colliderAggrSX";
       raycastDir = Vector3.right;
       jumpShift = -10.5f;
-      shiftHeightForMainPlayer = 1.0f;
+      facingScaleZ = 1.0f;
     }
     if (hitCollider (colliderToCheckString, mainPlayerContainer.transform.position + new Vector3 (0, 0.5f, 0), raycastDir, 10, out collider)) {
       Transform newPal = collider.gameObject.transform.parent.parent.GetChild (0);
@@ -1442,7 +1442,7 @@ public class PlayerControl : MonoBehaviour
         StartCoroutine (fineJumpB2B (0.7f / currentFattoreAumentoVelocità));
         anim.SetBool ("walkForward", false);
         anim.SetBool ("idle", false);
-        mainPlayerContainer.localScale = new Vector3 (1, 1, shiftHeightForMainPlayer);
+        mainPlayerContainer.localScale = new Vector3 (1, 1, facingScaleZ);
       }
     }
   }
