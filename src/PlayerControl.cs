@@ -1431,10 +1431,10 @@ public class PlayerControl : MonoBehaviour
           suonoJumpB2B.volume = 0.5f;
         }
         jumpB2B = true;
-        Vector3 colliderAggrSXpos = newPal.transform.position;
+        Vector3 newPalPos = newPal.transform.position;
         // The landing point is 10.5 units to the side of the target building's origin (the sign
         // depends on direction) and 3 units nearer in z. The current height is kept.
-        Vector3 newPlayerPos = new Vector3 (colliderAggrSXpos.x + jumpShift, mainPlayerContainer.position.y, colliderAggrSXpos.z - 3);
+        Vector3 newPlayerPos = new Vector3 (newPalPos.x + jumpShift, mainPlayerContainer.position.y, newPalPos.z - 3);
         StartCoroutine (turnOnSpot (-180, 0.2f / currentFattoreAumentoVelocità, 0.2f / currentFattoreAumentoVelocità));
         StartCoroutine (adjustPos (newPlayerPos, 0.15f / currentFattoreAumentoVelocità, 0.3f / currentFattoreAumentoVelocità));
         // After 0.7 s, scaled by the speed factor, fineJumpB2B switches state to the lateral grab
