@@ -1181,7 +1181,7 @@ public class PlayerControl : MonoBehaviour
     GetComponent <Rigidbody>().useGravity = false;
     GetComponent <Rigidbody>().velocity = Vector3.zero;
     int stateNameHash = anim.GetCurrentAnimatorStateInfo (0).nameHash;
-    float rNum = (aggrappatoAlato == direction.left ? 1.0f : -1.0f);
+    float sideSign = (aggrappatoAlato == direction.left ? 1.0f : -1.0f);
     GameLogic gameLogic = GameLogicStatic.currentGameLogic; 
     if (jumpB2B) {
       return;
@@ -1256,7 +1256,7 @@ public class PlayerControl : MonoBehaviour
         if (!gameControl.fire1) {
           // The upward ray is shifted 6 units sideways (the sign depends on the wall side) and 10
           // up before checking for a Limit.
-          if (hitLimitTo (Vector3.up, new Vector3 (rNum*6, 10, 0))) {
+          if (hitLimitTo (Vector3.up, new Vector3 (sideSign*6, 10, 0))) {
            return;
           }
           // No climbing within 10 units of the roof height.
