@@ -1724,7 +1724,6 @@ public class PlayerControl : MonoBehaviour
       } else {
         newTranslation.x += -0.25f;
       }
-      Vector3 origPPos = mainPlayerContainer.position;
       mainPlayerContainer.position += newTranslation;
     }
     if (playerStatus == status.on_air) {
@@ -1863,7 +1862,6 @@ public class PlayerControl : MonoBehaviour
       } else {
         newTranslation.x += -0.25f;
       }
-      Vector3 origPPos = mainPlayerContainer.position;
       mainPlayerContainer.position += newTranslation;
     }
     if (playerStatus == status.on_air && cobj.tag == "Vehicle") {
