@@ -31,7 +31,7 @@ public class sidneyBehaviour : MonoBehaviour
         livello = 2;
 
         bool locked = true;
-        bool gt = true;
+        bool levelOpened = true;
 
         // Unlock is by zone first, then level: any later zone means open, an earlier one locked,
         // and in the same zone levels up to lastUnlockedLevel are open. In zone 0 this level 2
@@ -42,13 +42,13 @@ public class sidneyBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            gt = false;
+            levelOpened = false;
         }
         else
         {
             if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
             {
-                gt = false;
+                levelOpened = false;
             }
             else
             {
