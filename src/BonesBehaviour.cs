@@ -23,13 +23,13 @@ public class BonesBehaviour : MonoBehaviour
 		animState = Koala.GetCurrentAnimatorStateInfo(0);
 		// The tag lookup runs every frame, so objects tagged at runtime are picked up too. Only
 		// layer 0's current state decides the swap.
-		GameObject[] materialToApply = GameObject .FindGameObjectsWithTag("MaterialToChange");
+		GameObject[] objectsToChange = GameObject .FindGameObjectsWithTag("MaterialToChange");
 		if (animState.nameHash == electrifiedState)
 		{
 			// While electrified, the light and the bones material stay applied every frame, drawn
 			// on the Foreground layer at order 10.
 			luce.SetActive (true);
-			foreach (GameObject target in materialToApply) {
+			foreach (GameObject target in objectsToChange) {
 				target.GetComponent<Renderer> ().material = Bones;
 				target.GetComponent<Renderer> ().sortingLayerName = "Foreground";
 				target.GetComponent<Renderer> ().sortingOrder = 10;
@@ -40,7 +40,7 @@ public class BonesBehaviour : MonoBehaviour
 		{
 
 			luce.SetActive (false);
-			foreach (GameObject target in materialToApply ) {
+			foreach (GameObject target in objectsToChange ) {
 				target.GetComponent<Renderer> ().material = Normal;
 				target.GetComponent<Renderer> ().sortingLayerName = "Default";
 				target.GetComponent<Renderer> ().sortingOrder = 0;
