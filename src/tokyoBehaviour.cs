@@ -16,7 +16,7 @@ public class tokyoBehaviour : MonoBehaviour {
 	public GameObject FXSalto;
 	private static int AsiaSelectState = Animator.StringToHash("Base Layer.Asia");
 	private static int WorldSelectState = Animator.StringToHash("Base Layer.World");
-	private static int BlurBeijingState = Animator.StringToHash("Base Layer.BlurTokyo");
+	private static int BlurTokyoState = Animator.StringToHash("Base Layer.BlurTokyo");
 	private bool levelLocked;
 	private int zona;
 	private int livello;
