@@ -1181,7 +1181,7 @@ public class PlayerControl : MonoBehaviour
     GetComponent <Rigidbody>().useGravity = false;
     GetComponent <Rigidbody>().velocity = Vector3.zero;
     int stateNameHash = anim.GetCurrentAnimatorStateInfo (0).nameHash;
-    float rNum = (aggrappatoAlato == direction.left ? 1.0f : -1.0f);
+    float sideSign = (aggrappatoAlato == direction.left ? 1.0f : -1.0f);
     GameLogic gameLogic = GameLogicStatic.currentGameLogic; 
     if (jumpB2B) {
       return;
@@ -1256,7 +1256,7 @@ public class PlayerControl : MonoBehaviour
         if (!gameControl.fire1) {
           // The upward ray is shifted 6 units sideways (the sign depends on the wall side) and 10
           // up before checking for a Limit.
-          if (hitLimitTo (Vector3.up, new Vector3 (rNum*6, 10, 0))) {
+          if (hitLimitTo (Vector3.up, new Vector3 (sideSign*6, 10, 0))) {
            return;
           }
           // No climbing within 10 units of the roof height.
@@ -1379,17 +1379,17 @@ public class PlayerControl : MonoBehaviour
     Vector3 raycastDir;
     Collider collider;
     float jumpShift;
-    float shiftHeightForMainPlayer;
+    float facingScaleZ;
     if (saltaVerso == direction.left) {
       colliderToCheckString = "colliderAggrDX";
       raycastDir = Vector3.left;
       jumpShift = 10.5f;
-      shiftHeightForMainPlayer = -1.0f;
+      facingScaleZ = -1.0f;
     } else {
       colliderToCheckString = "colliderAggrSX";
       raycastDir = Vector3.right;
       jumpShift = -10.5f;
-      shiftHeightForMainPlayer = 1.0f;
+      facingScaleZ = 1.0f;
     }
     // The ray starts 0.5 above the container and runs 10 units toward the neighbour. It only
     // counts if it hits the facing grab collider of the next building.
@@ -1410,17 +1410,17 @@ public class PlayerControl : MonoBehaviour
     Vector3 raycastDir;
     Collider collider;
     float jumpShift;
-    float shiftHeightForMainPlayer;
+    float facingScaleZ;
     if (saltaVerso == direction.left) {
       colliderToCheckString = "colliderAggrDX";
       raycastDir = Vector3.left;
       jumpShift = 10.5f;
-      shiftHeightForMainPlayer = -1.0f;
+      facingScaleZ = -1.0f;
     } else {
       colliderToCheckString = "colliderAggrSX";
       raycastDir = Vector3.right;
       jumpShift = -10.5f;
-      shiftHeightForMainPlayer = 1.0f;
+      facingScaleZ = 1.0f;
     }
     if (hitCollider (colliderToCheckString, mainPlayerContainer.transform.position + new Vector3 (0, 0.5f, 0), raycastDir, 10, out collider)) {
       Transform newPal = collider.gameObject.transform.parent.parent.GetChild (0);
@@ -1431,10 +1431,10 @@ public class PlayerControl : MonoBehaviour
           suonoJumpB2B.volume = 0.5f;
         }
         jumpB2B = true;
-        Vector3 colliderAggrSXpos = newPal.transform.position;
+        Vector3 newPalPos = newPal.transform.position;
         // The landing point is 10.5 units to the side of the target building's origin (the sign
         // depends on direction) and 3 units nearer in z. The current height is kept.
-        Vector3 newPlayerPos = new Vector3 (colliderAggrSXpos.x + jumpShift, mainPlayerContainer.position.y, colliderAggrSXpos.z - 3);
+        Vector3 newPlayerPos = new Vector3 (newPalPos.x + jumpShift, mainPlayerContainer.position.y, newPalPos.z - 3);
         StartCoroutine (turnOnSpot (-180, 0.2f / currentFattoreAumentoVelocità, 0.2f / currentFattoreAumentoVelocità));
         StartCoroutine (adjustPos (newPlayerPos, 0.15f / currentFattoreAumentoVelocità, 0.3f / currentFattoreAumentoVelocità));
         // After 0.7 s, scaled by the speed factor, fineJumpB2B switches state to the lateral grab
@@ -1442,7 +1442,7 @@ public class PlayerControl : MonoBehaviour
         StartCoroutine (fineJumpB2B (0.7f / currentFattoreAumentoVelocità));
         anim.SetBool ("walkForward", false);
         anim.SetBool ("idle", false);
-        mainPlayerContainer.localScale = new Vector3 (1, 1, shiftHeightForMainPlayer);
+        mainPlayerContainer.localScale = new Vector3 (1, 1, facingScaleZ);
       }
     }
   }
@@ -1724,7 +1724,6 @@ public class PlayerControl : MonoBehaviour
       } else {
         newTranslation.x += -0.25f;
       }
-      Vector3 origPPos = mainPlayerContainer.position;
       mainPlayerContainer.position += newTranslation;
     }
     if (playerStatus == status.on_air) {
@@ -1863,7 +1862,6 @@ public class PlayerControl : MonoBehaviour
       } else {
         newTranslation.x += -0.25f;
       }
-      Vector3 origPPos = mainPlayerContainer.position;
       mainPlayerContainer.position += newTranslation;
     }
     if (playerStatus == status.on_air && cobj.tag == "Vehicle") {
