@@ -407,7 +407,7 @@ public class Block : MonoBehaviour
         // The prefab is instantiated only to read its mesh, then destroyed.
         GameObject toSubstituteObject = UnityEngine.Object.Instantiate<GameObject>(toSubstituteRes);
         GetComponent<MeshFilter>().mesh = toSubstituteObject.GetComponent<MeshFilter>().sharedMesh;
-        UnityEngine.Object.Destroy ((UnityEngine.Object)toSubstituteObject);
+        UnityEngine.Object.Destroy (toSubstituteObject);
     }
 
     IEnumerator chiudiFinestraDopoSec(float sec)
