@@ -49,7 +49,7 @@ public class ObjectPool : MonoBehaviour
 
 	GameObject nuovaCopia(PooledObject res)
 	{
-		GameObject copia = (GameObject)Instantiate(res.gameObject);
+		GameObject copia = Instantiate(res.gameObject);
 		copia.name = res.gameObject.name;
 		copia.transform.parent = transform;
 		copia.SetActive(false);

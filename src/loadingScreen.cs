@@ -36,7 +36,7 @@ public class loadingScreen : MonoBehaviour
 			// With no matching background, the screenshot object stays empty.
 			if(bg != null)
 			{
-				GameObject newBg = (GameObject)GameObject.Instantiate(bg);
+				GameObject newBg = GameObject.Instantiate(bg);
 				newBg.transform.parent = shot.transform;
 				newBg.transform.localPosition = Vector3.zero;
 				newBg.transform.localScale = Vector3.one;
