@@ -159,7 +159,7 @@ public class Block : MonoBehaviour
                     //1st damaged
                 }
                 else
-                if (damage == 2)
+                if (damage == maxDamage)
                 {					
 					building.notFullDamagedBlocksNum--;
                     gameLogic.PlaySound("rompiBlocco_danno2_" + "0");
