@@ -205,12 +205,12 @@ public class Block : MonoBehaviour
                 }
                 // The replacement gets its own Block carrying the damage, so the next hit
                 // continues from this level.
-                Block block2 = block.AddComponent<Block>();
-				block2.damage = damage;
-                block2.resPathPrefix = resPathPrefix;
+                Block newBlock = block.AddComponent<Block>();
+				newBlock.damage = damage;
+                newBlock.resPathPrefix = resPathPrefix;
                 // Marks the new block as already hit so the punch that created it does not also
                 // damage it.
-                block2.SetInCollisionWithPunch(true);
+                newBlock.SetInCollisionWithPunch(true);
                 
                 // A pooled item parented to this block would be hidden with it, so it goes back to
                 // the pool first.
