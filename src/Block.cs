@@ -159,7 +159,7 @@ public class Block : MonoBehaviour
                     //1st damaged
                 }
                 else
-                if (damage == 2)
+                if (damage == maxDamage)
                 {					
 					building.notFullDamagedBlocksNum--;
                     gameLogic.PlaySound("rompiBlocco_danno2_" + "0");
@@ -205,12 +205,12 @@ public class Block : MonoBehaviour
                 }
                 // The replacement gets its own Block carrying the damage, so the next hit
                 // continues from this level.
-                Block block2 = block.AddComponent<Block>();
-				block2.damage = damage;
-                block2.resPathPrefix = resPathPrefix;
+                Block newBlock = block.AddComponent<Block>();
+				newBlock.damage = damage;
+                newBlock.resPathPrefix = resPathPrefix;
                 // Marks the new block as already hit so the punch that created it does not also
                 // damage it.
-                block2.SetInCollisionWithPunch(true);
+                newBlock.SetInCollisionWithPunch(true);
                 
                 // A pooled item parented to this block would be hidden with it, so it goes back to
                 // the pool first.
@@ -407,7 +407,7 @@ public class Block : MonoBehaviour
         // The prefab is instantiated only to read its mesh, then destroyed.
         GameObject toSubstituteObject = UnityEngine.Object.Instantiate<GameObject>(toSubstituteRes);
         GetComponent<MeshFilter>().mesh = toSubstituteObject.GetComponent<MeshFilter>().sharedMesh;
-        UnityEngine.Object.Destroy ((UnityEngine.Object)toSubstituteObject);
+        UnityEngine.Object.Destroy (toSubstituteObject);
     }
 
     IEnumerator chiudiFinestraDopoSec(float sec)
