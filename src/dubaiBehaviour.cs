@@ -16,7 +16,7 @@ public class dubaiBehaviour : MonoBehaviour {
 	public GameObject FXSalto;
 	private static int AsiaSelectState = Animator.StringToHash("Base Layer.Asia");
 	private static int WorldSelectState = Animator.StringToHash("Base Layer.World");
-	private static int BlurBeijingState = Animator.StringToHash("Base Layer.BlurDubai");
+	private static int BlurDubaiState = Animator.StringToHash("Base Layer.BlurDubai");
 	private bool levelLocked;
 	private int zona;
 	private int livello;
