@@ -249,7 +249,7 @@ public class BonusBehaviour : MonoBehaviour {
 			GetComponent<AudioSource>().Play();
 			if(afterGetEffect!= null)
 			{
-				GameObject go = (GameObject) Instantiate(afterGetEffect);
+				GameObject go = Instantiate(afterGetEffect);
 				go.transform.localPosition = Vector3.zero;
 				go.transform.position = transform.position + afterGetEffectOffset;
 			}

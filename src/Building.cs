@@ -156,7 +156,7 @@ public class Building : MonoBehaviour
 
         //Deactivate building object (parent of this object)
         gameObject.transform.parent.gameObject.SetActive(false);
-        UnityEngine.Object.Destroy((UnityEngine.Object)explodeFX);
+        UnityEngine.Object.Destroy(explodeFX);
     }
 
     public void createBuildingColliders(GameObject collidersContainer){

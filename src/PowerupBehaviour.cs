@@ -301,7 +301,7 @@ public class PowerupBehaviour : MonoBehaviour {
 			StartCoroutine(getAnim(80f));
 			GetComponent<AudioSource>().Play();
 			if(afterGetEffect != null){
-				GameObject t = Instantiate(afterGetEffect) as GameObject;
+				GameObject t = Instantiate(afterGetEffect);
 				t.transform.localPosition = Vector3.zero;
 				t.transform.position = transform.position + afterGetEffectOffset;
 			}
