@@ -17,7 +17,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
     Vector3 ExpPos;
     GameObject clone2;
     GameObject clone1;
-    Transform CloneChild;
+    Transform CloneParent;
 
     // Use this for initialization
     void Start () {
@@ -26,7 +26,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
         ExpPos = gameObject.transform.position;
         // Wrecks are parented to this object's parent, not to this object, so hiding this renderer
         // leaves them visible.
-        CloneChild = gameObject.transform.parent;
+        CloneParent = gameObject.transform.parent;
 
 	}
 	
@@ -57,7 +57,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
         {
             Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), Quaternion.Euler(90, 0, 0));
             clone2 = (GameObject)Instantiate(Wreck_2, gameObject.transform.position, Quaternion.identity);
-            clone2.transform.parent = CloneChild;
+            clone2.transform.parent = CloneParent;
             State1.enabled = false;
 
         }
@@ -67,7 +67,7 @@ public class PalaceDestructorHandler : MonoBehaviour {
         {
             Instantiate(Fx, new Vector3(ExpPos.x, ExpPos.y + 3f, ExpPos.z - 5.6f), Quaternion.Euler(90, 0, 0));
             clone1 = (GameObject)Instantiate(Wreck_1, gameObject.transform.position, Quaternion.identity);
-            clone1.transform.parent = CloneChild;
+            clone1.transform.parent = CloneParent;
             State.enabled = false;
             WreckEnable = true;
             State1 = clone1.GetComponent<MeshRenderer>();
