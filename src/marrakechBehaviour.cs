@@ -23,8 +23,8 @@ public class marrakechBehaviour : MonoBehaviour
     Vector3 velocity = Vector3.zero;
     static int AfricaSelectState = Animator.StringToHash("Base Layer.Africa");
     static int WorldSelectState = Animator.StringToHash("Base Layer.World");
-    static int BlurSidneyState = Animator.StringToHash("Base Layer.BlurCairo");
-    static int BlurMelbourneState = Animator.StringToHash("Base Layer.BlurMarrakech");
+    static int BlurCairoState = Animator.StringToHash("Base Layer.BlurCairo");
+    static int BlurMarrakechState = Animator.StringToHash("Base Layer.BlurMarrakech");
     void Start()
     {
         check = false;
