@@ -62,11 +62,11 @@ public class CarBehaviour : MonoBehaviour
                 // is the slot in destroyedVehicleTransform. A name without a numeric suffix makes
                 // Convert.ToInt32 throw, and N above the child count overflows the array.
                 int indexToSubString = t.name.LastIndexOf("_") + 1;
-                int num = Convert.ToInt32(t.name.Substring(indexToSubString, t.name.Length - indexToSubString));
-                if (num == 0)
+                int wreckNumber = Convert.ToInt32(t.name.Substring(indexToSubString, t.name.Length - indexToSubString));
+                if (wreckNumber == 0)
                     Debug.LogError("Vi è un errore nella numerazione dei nomi delle versioni Wreck del veicolo " + transform.name + ". Devono iniziare da 1 in su.");
                 else
-                    destroyedVehicleTransform[num - 1] = t;
+                    destroyedVehicleTransform[wreckNumber - 1] = t;
             }
         }
         else
