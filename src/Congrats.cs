@@ -37,16 +37,16 @@ public class Congrats : MonoBehaviour {
         // Star thresholds pick message 1 to 4: below 35, below 50, below 60, otherwise 4. The key
         // becomes e.g. "congratulazioni3" for 55 stars.
         int stelline = GameLogicStatic.getCollectedStars();
-        int num;
+        int messageNumber;
         if (stelline < 35)
-            num = 1;
+            messageNumber = 1;
         else if (stelline < 50)
-            num = 2;
+            messageNumber = 2;
         else if (stelline < 60)
-            num = 3;
+            messageNumber = 3;
         else
-            num = 4;
-        msgTxt.text = GameLogicStatic.wrapString(GameLogicStatic.getTranslation("UI", "congratulazioni" + num), 22);
+            messageNumber = 4;
+        msgTxt.text = GameLogicStatic.wrapString(GameLogicStatic.getTranslation("UI", "congratulazioni" + messageNumber), 22);
 
         StartCoroutine(fadeMap(1));
         StartCoroutine(abilitaTesti(true, 3));
