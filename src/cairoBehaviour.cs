@@ -37,7 +37,7 @@ public class cairoBehaviour : MonoBehaviour
 
 
         bool shouldILockLevel = true;
-        bool shouldIStoreProgress = true;
+        bool levelOpened = true;
 
         // A city is unlocked when its zone is before the last unlocked zone, or is that zone with
         // a level at or below lastUnlockedLevel. For example, lastUnlockedZone 1 with
@@ -48,11 +48,11 @@ public class cairoBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else
         {

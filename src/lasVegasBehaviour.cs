@@ -37,7 +37,7 @@ public class lasVegasBehaviour : MonoBehaviour
 
 
         bool shouldILockLevel = true;
-        bool shouldIStoreProgress = true;
+        bool levelOpened = true;
 
         // For example, zone 3 is locked when lastUnlockedZone is 2, and is open when
         // lastUnlockedZone is 4 whatever the level.
@@ -47,11 +47,11 @@ public class lasVegasBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else
         {

@@ -37,7 +37,7 @@ public class marrakechBehaviour : MonoBehaviour
 
 
         bool shouldILockLevel = true;
-        bool shouldIStoreProgress = true;
+        bool levelOpened = true;
 
         // Same unlock rule as the other cities. For example, lastUnlockedZone 1 with
         // lastUnlockedLevel 0 leaves this level open.
@@ -47,11 +47,11 @@ public class marrakechBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else
         {

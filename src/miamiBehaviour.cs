@@ -37,7 +37,7 @@ public class miamiBehaviour : MonoBehaviour
 
 
         bool shouldILockLevel = true;
-        bool shouldIStoreProgress = true;
+        bool levelOpened = true;
 
         // For example, zone 3 with lastUnlockedLevel 1 leaves this city locked, with only the red
         // circle shown.
@@ -47,11 +47,11 @@ public class miamiBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else
         {

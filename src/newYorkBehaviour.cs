@@ -36,7 +36,7 @@ public class newYorkBehaviour : MonoBehaviour
 
 
         bool shouldILockLevel = true;
-        bool shouldIStoreProgress = true;
+        bool levelOpened = true;
 
         // For example, zone 3 with lastUnlockedLevel 2 keeps this city locked.
         if (zona < GameLogicStatic.playerData.lastUnlockedZone)
@@ -45,11 +45,11 @@ public class newYorkBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
         {
-            shouldIStoreProgress = false;
+            levelOpened = false;
         }
         else
         {

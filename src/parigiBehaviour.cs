@@ -30,7 +30,7 @@ public class parigiBehaviour : MonoBehaviour
         livello =2;
 
         bool locked = true;
-        bool gt = true;
+        bool levelOpened = true;
 
         // Unlock is by zone first, then level: any earlier zone is open, a later zone is locked,
         // and in the current zone levels up to lastUnlockedLevel are open. In zone 4 this level 2
@@ -41,13 +41,13 @@ public class parigiBehaviour : MonoBehaviour
         }
         else if (zona > GameLogicStatic.playerData.lastUnlockedZone)
         {
-            gt = false;
+            levelOpened = false;
         }
         else
         {
             if (livello > GameLogicStatic.playerData.lastUnlockedLevel)
             {
-                gt = false;
+                levelOpened = false;
             }
             else
             {
