@@ -229,7 +229,7 @@ public class PlayerData
 		int lenAchToCheck = achievementsToCheckAtEndLevel.Length;
 		for ( int i = 0; i < lenAchToCheck; i++)
 		{
-			Debug.Log("checkAchievementsAtEndLevel ach:" + (int)i);
+			Debug.Log("checkAchievementsAtEndLevel ach:" + i);
 			checkAchievement(achievementsToCheckAtEndLevel[i], true);
 		}
 		
