@@ -114,7 +114,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
             
             if (canShoot && shotPrefabs.Length == 0)
             {
-                defaultShotRes = ObjectPool.shared.resourcesPool["Shot"].gameObject as GameObject;
+                defaultShotRes = ObjectPool.shared.resourcesPool["Shot"].gameObject;
             }
 		}
         
