@@ -600,7 +600,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
             GetComponent<Rigidbody>().detectCollisions = false;
             StartCoroutine(oscillaSuAsseX());
             // scoppio tra 2 pertica
-            while (base.transform.position.y > 9.0f)
+            while (transform.position.y > 9.0f)
             {
                 explosion = Instantiate(explosionFX, new Vector3(body.transform.position.x, body.transform.position.y, body.transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
                 explosion.transform.eulerAngles = Vector3.zero;
@@ -620,7 +620,7 @@ public class OggettoVolanteBehaviour : MonoBehaviour
     
     IEnumerator oscillaSuAsseX()
     {
-        Vector3 tempVec = base.transform.eulerAngles;
+        Vector3 tempVec = transform.eulerAngles;
         float segno = 1;
     
         while(true)
@@ -628,13 +628,13 @@ public class OggettoVolanteBehaviour : MonoBehaviour
             while (tempVec.x > -30f && tempVec.x < 30f)
             {
                 tempVec.x+=segno * 200 * Time.deltaTime;
-                base.transform.eulerAngles = tempVec;
+                transform.eulerAngles = tempVec;
                 yield return new WaitForEndOfFrame();
             }
             // The angle is clamped back inside the range so the inner loop can run again in the
             // opposite direction. The loop ends only when the object is disabled.
             tempVec.x = tempVec.x <= -30 ? -29f : 29f;
-            base.transform.eulerAngles = tempVec;
+            transform.eulerAngles = tempVec;
             segno *= -1;
         }
     }
