@@ -72,7 +72,7 @@ public class ShotBehaviour : MonoBehaviour {
 			if(!gameScript.sparataFreccettaSonniferaAlmenoUnaVolta){
 				gameScript.sparataFreccettaSonniferaAlmenoUnaVolta = true;
 				// Counter 8 resets only on the first sleeping dart fired.
-				gameScript.contatori[8] = 0;
+				gameScript.contatori[(int)PlayerData.achievementType.laPunturaNo] = 0;
 			}
 		}
 	}
