@@ -22,13 +22,12 @@ public class ShotBehaviour : MonoBehaviour {
 	private int nEsplosioniColpo;
 		
 	public string getDebugData(){
-		string s = "SHOT:\n"+
+		return "SHOT:\n"+
 			"vel: "+vel+"\n"+
 				"sleepingShot: "+sleepingShot+"\n"+
 				"isParabolic: "+isParabolic+"\n"+
 				"shotAngleIcrement: "+shotAngleIncrement+"\n"
 				;
-		return s;
 	}
 	void Awake(){
 		originalScale = transform.localScale;
