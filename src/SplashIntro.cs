@@ -36,10 +36,7 @@ public class SplashIntro : MonoBehaviour {
 			// The video is written to persistent storage once; an existing file is reused without
 			// re-downloading.
 			string write_path = Application.persistentDataPath + "/download.mp4";
-            if (File.Exists(write_path))
-            {
-            }
-            else
+            if (!File.Exists(write_path))
             {
 				File.WriteAllBytes(write_path, www.bytes);
 			}
