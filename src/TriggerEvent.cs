@@ -36,7 +36,6 @@ public class TriggerEvent : MonoBehaviour
             Koala.SetBool("Jump", true);
             StartCoroutine(Jump());
         }
-        else { }
 
 
 
