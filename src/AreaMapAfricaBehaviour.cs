@@ -102,13 +102,13 @@ public class AreaMapAfricaBehaviour : MonoBehaviour
             // city.
             if (timeactive)
             {
-                 GameObject[] final = GameObject.FindGameObjectsWithTag("InsideAreaCollider");
-                foreach (GameObject child in final)
+                 GameObject[] cityBox = GameObject.FindGameObjectsWithTag("InsideAreaCollider");
+                foreach (GameObject city in cityBox)
                 {
-                    if (!child.GetComponent<MonoBehaviour>().enabled || !child.GetComponent<BoxCollider2D>().enabled)
+                    if (!city.GetComponent<MonoBehaviour>().enabled || !city.GetComponent<BoxCollider2D>().enabled)
                     {
-                        child.GetComponent<BoxCollider2D>().enabled = true;
-                        child.GetComponent<MonoBehaviour>().enabled = true;
+                        city.GetComponent<BoxCollider2D>().enabled = true;
+                        city.GetComponent<MonoBehaviour>().enabled = true;
                     }
                     
                 }
