@@ -98,9 +98,9 @@ public class BotControlScript : MonoBehaviour
 					// Every object tagged FeetCollider gets at most one HingeJoint. The null check
 					// keeps repeated jumps from stacking joints.
 					GameObject[]feet = GameObject.FindGameObjectsWithTag ("FeetCollider");
-					foreach (GameObject leetKick in feet){
-						if (leetKick.GetComponent<HingeJoint>() == null) {
-							leetKick.AddComponent<HingeJoint>();
+					foreach (GameObject foot in feet){
+						if (foot.GetComponent<HingeJoint>() == null) {
+							foot.AddComponent<HingeJoint>();
 							}
 						}
 					}
