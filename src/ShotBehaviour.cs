@@ -22,13 +22,12 @@ public class ShotBehaviour : MonoBehaviour {
 	private int nEsplosioniColpo;
 		
 	public string getDebugData(){
-		string s = "SHOT:\n"+
+		return "SHOT:\n"+
 			"vel: "+vel+"\n"+
 				"sleepingShot: "+sleepingShot+"\n"+
 				"isParabolic: "+isParabolic+"\n"+
 				"shotAngleIcrement: "+shotAngleIncrement+"\n"
 				;
-		return s;
 	}
 	void Awake(){
 		originalScale = transform.localScale;
@@ -72,7 +71,7 @@ public class ShotBehaviour : MonoBehaviour {
 			if(!gameScript.sparataFreccettaSonniferaAlmenoUnaVolta){
 				gameScript.sparataFreccettaSonniferaAlmenoUnaVolta = true;
 				// Counter 8 resets only on the first sleeping dart fired.
-				gameScript.contatori[8] = 0;
+				gameScript.contatori[(int)PlayerData.achievementType.laPunturaNo] = 0;
 			}
 		}
 	}
